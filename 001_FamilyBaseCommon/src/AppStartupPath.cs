@@ -1,0 +1,18 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+namespace Family.Base.Common
+{
+    public class AppStartupPath
+    {
+        /// <summary>
+        /// Gives the folder of the running executable; XdGlobal stores it as FolderPath.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static String GetAppStartupPath()
+        {
+            return Application.StartupPath;
+        }
+    }
+}

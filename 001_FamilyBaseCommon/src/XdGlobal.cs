@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace Family.Base.Common
+{
+    /// <summary>
+    /// There is one process-wide state object, built once by the static Instance initializer.
+    /// Nothing here is locked.
+    /// </summary>
+    public sealed class XdGlobal
+    {
+        public delegate void SetLogin(string info);
+
+        public static readonly XdGlobal Instance = new XdGlobal();
+        private string _UGuid;
+        private string _SysName;
+        public string FolderPath;
+        private Panel _PnlShow;
+        private string _log4netLevel;
+        private string _StartModule;
+        private Dictionary<string, string> _dictionarys = new Dictionary<string, string>();
+        /// <summary>
+        /// One map goes from name to form type, the other from name to cached instance. A name in
+        /// the instance map must also be in the type map, or GetUIForm throws when it rebuilds the
+        /// form.
+        /// </summary>
+        private Dictionary<string, Type> IFormDictionarys = new Dictionary<string, Type>();
+        private Dictionary<string, object> IFormInstanceDictionarys = new Dictionary<string, object>();
+        private SetLogin _showLogin;
+
+        private XdGlobal()
+        {
+            _UGuid = "";
+            _SysName = "";
+            FolderPath = AppStartupPath.GetAppStartupPath();
+
+            _StartModule = "";
+            InitConfig();
+        }
+
+        public string UGuid
+        {
+            get { return _UGuid; }
+            set { _UGuid = value; }
+        }
+        public string SysName
+        {
+            get { return _SysName; }
+            set { _SysName = value; }
+        }
+        private void InitConfig()
+        {
+
+        }
+
+
+
+        public Panel PnlShow
+        {
+            get { return _PnlShow; }
+            set { _PnlShow = value; }
+        }
+
+        public string log4netLevel
+        {
+            get { return _log4netLevel; }
+        }
+        public string StartModule
+        {
+            get { return _StartModule; }
+            set { _StartModule = value; }
+        }
+        public Dictionary<string, string> Config
+        {
+            get { return _dictionarys; }
+        }
+        /// <summary>
+        /// This always makes a fresh form, and returns null when Name has no registered type.
+        /// </summary>
+        public Form GetNewUIForm(string Name)
+        {
+            if (IFormDictionarys.ContainsKey(Name))
+            {
+                Form form = Activator.CreateInstance(IFormDictionarys[Name]) as Form;
+                return form;
+            }
+            else
+                return null;
+        }
+        /// <summary>
+        /// It returns the cached form and creates one when the slot is null, as it is after
+        /// DestroyUIForm. An unknown Name gives null.
+        /// </summary>
+        public Form GetUIForm(string Name)
+        {
+            if (IFormInstanceDictionarys.ContainsKey(Name))
+            {
+                Form form = IFormInstanceDictionarys[Name] as Form;
+                if (form == null)
+                {
+                    form = Activator.CreateInstance(IFormDictionarys[Name]) as Form;
+                    IFormInstanceDictionarys[Name] = form;
+                }
+                return form;
+            }
+            else
+                return null;
+        }
+        public void DestroyUIForm(string Name)
+        {
+            if (IFormInstanceDictionarys.ContainsKey(Name))
+            {
+                // The key stays and only the instance is cleared, so the next GetUIForm builds a
+                // new form.
+                IFormInstanceDictionarys[Name] = null;
+            }
+        }
+        public void InitUI()
+        {
+        }
+
+        public event SetLogin ShowLogin
+        {
+            add { _showLogin += value; }
+            remove { _showLogin -= value; }
+
+        }
+        /// <summary>
+        /// At least one handler must be subscribed; otherwise _showLogin is null and the call
+        /// throws.
+        /// </summary>
+        public void OnShowLogin(String info)
+        {
+            _showLogin(info);
+        }
+
+
+
+        public string FamilyRecordVersion
+        {
+            get
+            {
+                return "";
+            }
+
+        }
+        /// <summary>
+        /// Name must be registered, since an unknown name gives null and Show then throws.
+        /// </summary>
+        public static void ShowForm(string Name)
+        {
+            Form form = Instance.GetUIForm(Name);
+            form.Show();
+        }
+        public static void ShowNewDialogForm(string Name)
+        {
+            Form form = Instance.GetNewUIForm(Name);
+            form.ShowDialog();
+        }
+        public static void ShowDialogForm(string Name)
+        {
+            Form form = Instance.GetUIForm(Name);
+            form.ShowDialog();
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using Microsoft.Practices.EnterpriseLibrary.Data;
+using System.Linq;
+using System.Runtime.CompilerServices;
+namespace RENRELOR.Base.DB
+{
+    public class F_Config
+    {
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetConFigValue(string ConfigName)
+        {
+            Database database = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());
+            string dbcmd = "";
+            if (Conn.IsSQLServerDB(database))
+            {
+                dbcmd = "select * from XD_sys_config where sys_cfgname=@cfgname";
+            }
+            else
+            {
+                dbcmd = @"select /*+INDEX(XD_sys_config idx_msg_formClient)*/* from XD_sys_config where sys_cfgname=@cfgname";
+
+            }
+
+
+            DbCommand dbCmd = database.GetSqlStringCommand(dbcmd);
+
+
+            database.AddInParameter(dbCmd, "cfgname", DbType.String, ConfigName);
+
+            DataView dv = database.ExecuteDataSet(dbCmd).Tables[0].DefaultView;
+
+            if (dv.Count > 0)
+            {
+                return dv[0]["sys_cfgValue"].ToString();
+
+            }
+            else
+                return "";
+
+
+        }
+
+    }
+
+}

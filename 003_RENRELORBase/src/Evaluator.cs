@@ -1,0 +1,83 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Reflection;
+using Microsoft.CSharp;
+namespace RENRELOR.Base
+{
+    public class Evaluator
+    {
+        private String _errorMsg;
+        public String ErrorMessage { get { return _errorMsg; } }
+        private IClassFactory classfactory;
+        public object Eval(string code, string DllFilePath, bool bCancelError)
+        {
+            classfactory = new EvalClassFactory();
+            return Runcode(classfactory.Create(code), DllFilePath, bCancelError);
+        }
+        public object Exec(string code, String DllFilePath, bool bCancelError)
+        {
+            classfactory = new ScriptClassFactory();
+            return Runcode(classfactory.Create(code), DllFilePath, bCancelError);
+        }
+        public object Runcode(string code, String DllFilePath, bool bCancelError)
+        {
+            CompilerParameters cp;
+            CSharpCodeProvider objCSharpCodePrivoder = new CSharpCodeProvider();
+            cp = new CompilerParameters();
+            cp.ReferencedAssemblies.Add("System.dll");
+            cp.ReferencedAssemblies.Add("System.Data.dll");
+            string[] AsArray;
+            string sDll = "";
+            if (DllFilePath != "")
+            {
+                AsArray = DllFilePath.Split('@');
+                for (int i = 0; i <= AsArray.Length - 1; i++)
+                {
+                    if (AsArray[i].Trim() != "")
+                    {
+                        sDll = AsArray[i].Trim().Replace("/", @"\");
+                        cp.ReferencedAssemblies.Add(sDll);
+                    }
+                }
+            }
+            cp.GenerateInMemory = true;
+            CompilerResults cr = objCSharpCodePrivoder.CompileAssemblyFromSource(cp, code);
+            if (!cr.Errors.HasErrors)
+                _errorMsg = "";
+            else
+            {
+                _errorMsg = cr.Errors.Count.ToString() + "个错误： ";
+                for (int x = 0; x < cr.Errors.Count; x++)
+                {
+                    _errorMsg = _errorMsg + "\r\nLine: " + cr.Errors[x].Line.ToString() + " - " + cr.Errors[x].ErrorText;
+                }
+                try
+                {
+                    if (!bCancelError)
+                        throw new Exception("脚本编译错误:" + _errorMsg);
+                }
+                catch { }
+            }
+            try
+            {
+                System.Reflection.Assembly objAssembly;
+                objAssembly = cr.CompiledAssembly;
+                object objHelloWorld;
+                objHelloWorld = objAssembly.CreateInstance("ClsHelloWorld");
+                if (objHelloWorld == null)
+                    return null;
+                object objExeResult;
+                objExeResult = objHelloWorld.GetType().InvokeMember("GetValue", BindingFlags.InvokeMethod, null, objHelloWorld, null);
+                return objExeResult;
+            }
+            catch (Exception ex)
+            {
+                if (!bCancelError)
+                    throw new Exception("  " + ex.ToString());
+                else
+                    return null;
+            }
+        }
+        public Evaluator(){}
+    }
+}

@@ -1,0 +1,7 @@
+namespace RENRELOR.Base
+{
+    public interface IClassFactory
+    {
+        string Create(string Formula);
+    }
+}
