@@ -17,7 +17,7 @@ namespace TXML
                     j += 1;
                     while (xmlText[j + matches] == searchStr[matches++])
                     {
-                        if (matches == searchStr.Length - 1)
+                        if (matches == searchStr.Length)
                             return j;
                     }
                     j += matches-1;

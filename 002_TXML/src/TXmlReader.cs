@@ -19,7 +19,7 @@ namespace TXML
         ///<param name="xmlFile">XML File to read from</param>
         public TXmlReader(string directory, string xmlFile)
         {
-            Path = directory + "\\" + xmlFile;
+            Path = System.IO.Path.Combine(directory, xmlFile);
             Open();
         }
         ///<summary>

@@ -19,7 +19,7 @@ namespace TXML
         ///<param name="rootElement">Document type </param>
         public TXmlWriter(string directory, string xmlFile,string rootElement)
         {
-            Path = directory + "\\" + xmlFile;
+            Path = System.IO.Path.Combine(directory, xmlFile);
             Open(rootElement);
         }
         ///<summary>
@@ -42,7 +42,7 @@ namespace TXML
         ///<param name="indentation">How many characters per identation</param>
         public TXmlWriter(string directory, string xmlFile,string rootElement,int indentation)
         {
-            Path = directory + "\\" + xmlFile;
+            Path = System.IO.Path.Combine(directory, xmlFile);
             Open(rootElement);
         }
         ///<summary>

@@ -18,7 +18,7 @@ namespace RENRELOR.Base
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool IsSQLServerDB(Database db)
         {
-            if (db.DbProviderFactory.ToString() != "System.Data.SqlClient.SqlClientFactory")
+            if (db.DbProviderFactory.ToString() == "System.Data.SqlClient.SqlClientFactory")
             {
                 return true;
             }
