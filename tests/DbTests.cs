@@ -4,6 +4,8 @@ using RENRELOR.Base;
 using RENRELOR.Base.DB;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class DbTests
 {
     static string Guid() { return System.Guid.NewGuid().ToString("N"); }

@@ -18,6 +18,12 @@ namespace RENRELOR.Base
 
         #endregion 私有字段
 
+            public AspNetPager(Wuqi.Webdiyer.AspNetPager ANPager, string TableName, string KeyId, string Fields)
+                : base(TableName, KeyId, Fields, ANPager.PageSize, ANPager.CurrentPageIndex)
+            {
+                m_AspNetPager = ANPager;
+            }
+
 
         #region "使用ServerControl GridView"
             /// <summary>

@@ -25,6 +25,18 @@ namespace RENRELOR.Base.Paper
          string m_AbsoluteCountSQL;
          #endregion 内部成员变量
 
+        /// <summary>
+        /// 按表、主键、字段和分页大小、页码生成分页SQL
+        /// </summary>
+        public DataPager(string TableName, string KeyId, string Fields, int PageSize, int PageIndex)
+        {
+            _db = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());
+            m_TableName = TableName;
+            m_KeyId = KeyId;
+            m_Fields = Fields;
+            SetTotalSql(PageSize, PageIndex);
+        }
+
         #region "属性"
          /// <summary>
          /// 查询的总记录数
@@ -56,42 +68,43 @@ namespace RENRELOR.Base.Paper
             int intStart = ipagecount * (ipagenum - 1) + 1;
             int intOver = ipagecount * (ipagenum);
             string ret="";
-            if (!Conn.IsSQLServerDB(_db))
+            if (Conn.IsSQLServerDB(_db))
             {
-                ret = @" SELECT Top "
+                ret = "SELECT @TotalNum = COUNT(*) FROM " + m_TableName + " WHERE ConditionS; "
+                        + " SELECT Top " + ipagecount
                         + "   " + m_Fields + " "
                         + "  FROM " + m_TableName + " "
-                        + "  WHERE   " + m_KeyId + " "
+                        + "  WHERE ConditionS AND " + m_KeyId + " "
                         + "  NOT IN "
-                        + "   (SELECT  TOP " + intOver + "  " + intStart;
+                        + "   (SELECT  TOP " + (intStart - 1) + "  " + m_KeyId + " FROM " + m_TableName + " WHERE ConditionS ORDER BY " + m_KeyId + " DESC";
 
-                ret += " )";
+                ret += " ) ORDER BY " + m_KeyId + " DESC";
             }
             else
             {
                 ret = "SELECT *"
                 + "  FROM ("
-                + "  SELECT ROW_NUMBER() OVER(ORDER BY " + m_KeyId + " DESC) AS RowNumber," + m_Fields + " FROM " + m_TableName + ""
+                + "  SELECT ROW_NUMBER() OVER(ORDER BY " + m_KeyId + " DESC) AS RowNumber, COUNT(*) OVER() AS TotalNum," + m_Fields + " FROM " + m_TableName + " WHERE ConditionS"
 
                 + "  ) "
                 + "  AS Result "
                 + "  WHERE RowNumber BETWEEN   " + intStart + "   and  " + intOver + "";
-                ret = ret + "order by   " + m_TableName + " desc";
+                ret = ret + " order by RowNumber";
 
             }
             m_PageSQl = ret;
             string m_allret="";
-            if (!Conn.IsSQLServerDB(_db))
+            if (Conn.IsSQLServerDB(_db))
             {
-                m_allret = @" SELECT Top "
+                m_allret = @" SELECT "
                         + "   " + m_Fields + " "
-                        + "  FROM " + m_TableName + " " + m_KeyId;
+                        + "  FROM " + m_TableName + " WHERE ConditionS ORDER BY " + m_KeyId + " DESC";
 
             }
             else
             {
                 m_allret = 
-                        @"SELECT ROW_NUMBER() OVER(ORDER BY " + m_KeyId + " DESC) AS RowNumber," + m_Fields + " FROM " + m_TableName + "";
+                        @"SELECT ROW_NUMBER() OVER(ORDER BY " + m_KeyId + " DESC) AS RowNumber," + m_Fields + " FROM " + m_TableName + " WHERE ConditionS order by RowNumber";
                 
             }
             m_AbsoluteCountSQL=m_allret;
@@ -223,6 +236,9 @@ namespace RENRELOR.Base.Paper
             }
             DataSet ds = _db.ExecuteDataSet(_dbcmd);
             RecordTotalNum = ConvertOp.Convert2Int(GetOutParameterValue("TotalNum"));
+            //无输出参数的数据库从行中取总数,页外无行时另行统计
+            if (ds.Tables[0].Rows.Count == 0 && !Conn.IsSQLServerDB(_db))
+                RecordTotalNum = ExcuteSQL2ALl(strWhere).Count;
       
 
             return ds;
