@@ -80,7 +80,7 @@ namespace RENRELOR.Base
                 else
                     strLogFileName = Guid.NewGuid().ToString() + ".txt";
 
-                FileStream fs = new FileStream(strPath + "\\" + strLogFileName, FileMode.OpenOrCreate, FileAccess.Write);
+                FileStream fs = new FileStream(System.IO.Path.Combine(strPath, strLogFileName), FileMode.OpenOrCreate, FileAccess.Write);
                 StreamWriter m_streamWriter = new StreamWriter(fs);
                 m_streamWriter.BaseStream.Seek(0, SeekOrigin.End);
                 m_streamWriter.WriteLine(strContent);    //写站点信息 

@@ -35,7 +35,7 @@ namespace RENRELOR.Base
                 {
                     if (AsArray[i].Trim() != "")
                     {
-                        sDll = AsArray[i].Trim().Replace("/", @"\");
+                        sDll = AsArray[i].Trim();
                         cp.ReferencedAssemblies.Add(sDll);
                     }
                 }

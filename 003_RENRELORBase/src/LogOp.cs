@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Web;
 using log4net;
 
+[assembly: log4net.Config.XmlConfigurator]
+
 namespace RENRELOR.Base
 {
     public class LogOp

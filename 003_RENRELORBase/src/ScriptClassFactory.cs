@@ -24,6 +24,7 @@ namespace RENRELOR.Base
             #endregion
             sb.Append("   }").Append(Environment.NewLine);
             sb.Append("}").Append(Environment.NewLine);
+            sb.Append("public class ClsHelloWorld { public object GetValue() { return new RunScript().Evaluate(new Dictionary<string, string>()); } }").Append(Environment.NewLine);
             Debug.WriteLine(sb.ToString());
             return sb.ToString();
         }
