@@ -16,6 +16,13 @@ namespace Family.Base.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadModule(string ModuleNum)
         {
+            Form form = XdGlobal.Instance.GetUIForm(ModuleNum);
+            form.TopLevel = false;
+            form.FormBorderStyle = FormBorderStyle.None;
+            form.Dock = DockStyle.Fill;
+            XdGlobal.Instance.PnlShow.Controls.Clear();
+            XdGlobal.Instance.PnlShow.Controls.Add(form);
+            form.Show();
         }
 
        #region Start exe
@@ -30,7 +37,7 @@ namespace Family.Base.Common
             ProcessStartInfo psi = new ProcessStartInfo();
             // FileName may be relative, and WorkingDirectory gives the folder it is started from.
             psi.WorkingDirectory = FileFolderPath;
-            psi.FileName = FileName;//相对路径
+            psi.FileName = System.IO.Path.Combine(FileFolderPath, FileName);//相对路径
             psi.Arguments = "";
             // A Win32Exception, such as a missing file, is shown to the user. Other exceptions
             // reach the caller.

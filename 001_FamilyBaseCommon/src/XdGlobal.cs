@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Family.Base.Common
@@ -51,7 +53,9 @@ namespace Family.Base.Common
         }
         private void InitConfig()
         {
-
+            foreach (string key in ConfigurationManager.AppSettings.AllKeys)
+                _dictionarys[key] = ConfigurationManager.AppSettings[key];
+            _log4netLevel = ConfigurationManager.AppSettings["log4netLevel"];
         }
 
 
@@ -116,8 +120,26 @@ namespace Family.Base.Common
                 IFormInstanceDictionarys[Name] = null;
             }
         }
+        /// <summary>
+        /// Registers every Form type of the program's own (non-GAC) loaded assemblies under its
+        /// type name, with an empty instance slot.
+        /// </summary>
         public void InitUI()
         {
+            XdFunction function = new XdFunction();
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.GlobalAssemblyCache || assembly.IsDynamic)
+                    continue;
+                foreach (Type type in assembly.GetTypes())
+                {
+                    if (!type.IsAbstract && function.IsBaseOfType(type, typeof(Form)))
+                    {
+                        IFormDictionarys[type.Name] = type;
+                        IFormInstanceDictionarys[type.Name] = null;
+                    }
+                }
+            }
         }
 
         public event SetLogin ShowLogin
