@@ -83,7 +83,7 @@ namespace RENRELOR.Base
             string virtualPath;
 
             AppPath = UrlOp.GetApplicationPath();
-            path = AppPath + FileSavePath + @"\";
+            path = AppPath + FileSavePath + "/";
             virtualPath = FileSavePath + @"/";
              
 
@@ -92,7 +92,7 @@ namespace RENRELOR.Base
                 
 
                 //确认组目录是否存在
-                path = path + GroupType + @"\";
+                path = path + GroupType + "/";
                 virtualPath = virtualPath + GroupType + @"/";
 
                 if (!System.IO.Directory.Exists(System.Web.HttpContext.Current.Server.MapPath(path))) System.IO.Directory.CreateDirectory(System.Web.HttpContext.Current.Server.MapPath(path));
@@ -128,7 +128,7 @@ namespace RENRELOR.Base
             }
 
             //文件存储
-            args.MoveTo(System.Web.HttpContext.Current.Server.MapPath(AppPath  + VirPath + @"\" + FileName)); 
+            args.MoveTo(System.Web.HttpContext.Current.Server.MapPath(AppPath  + VirPath + "/" + FileName)); 
             dlAttach.Insert(AttGuid, FileName, FileSize, FileExt, VirPath + @"/" + FileName, fileUploader.GroupGuid, fileUploader.GroupType, FAU, FAK, System.DateTime.Now );
             //删掉内存文件
             args.Delete();
@@ -289,6 +289,9 @@ namespace RENRELOR.Base
         public void InitFile(RENRELOR.ServerControl.FileUploader FU, string GroupGuid,string GroupType)
         {
             fileUploader = FU;
+            fileUploader.FileUploaded += Uploader_FileUploaded;
+            fileUploader.Delete += DlAttach_Delete;
+            fileUploader.ReBind += Uploader_ReBind;
 
             if (GroupGuid == "")
             {
