@@ -429,7 +429,7 @@ namespace RENRELOR.Base
         public static DataTable CreatDataTableFromXmlString(string sourceXmlString)
         {
             DataTable dt = new DataTable();
-            StringReader sr = new StringReader("<XML>" + sourceXmlString);
+            StringReader sr = new StringReader("<XML>" + sourceXmlString + "</XML>");
             XmlTextReader XTR = new XmlTextReader(sr);
             XTR.XmlResolver = null;
             DataSet ds = new DataSet();
