@@ -1,5 +1,8 @@
 using System;
 using System.Data;
+using System.IO;
+using System.Web;
+using System.Web.SessionState;
 using RENRELOR.Base;
 using Xunit;
 
@@ -46,6 +49,33 @@ public class StrDateSqlTests
         Assert.Equal(0m, ConvertOp.Convert2Decimal(DBNull.Value));
         Assert.False(ConvertOp.Convert2Boolean("yes"));
         Assert.Equal(new DateTime(9999, 12, 31), ConvertOp.Convert2DateTime(""));
+    }
+
+    // A request in the test process lets Mono's System.Web take over ConfigurationManager,
+    // so it runs in a domain of its own.
+    [Fact]
+    public void SqlCodeTakesQueryStringAndSessionValues()
+    {
+        AppDomain domain = AppDomain.CreateDomain("request", null, AppDomain.CurrentDomain.SetupInformation);
+        try
+        {
+            domain.DoCallBack(ReplaceSqlCodeInARequest);
+            Assert.Equal("p='77' and a='O''Zhao'", domain.GetData("sql"));
+        }
+        finally
+        {
+            AppDomain.Unload(domain);
+        }
+    }
+
+    static void ReplaceSqlCodeInARequest()
+    {
+        HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/a.aspx", "iPid=77"), new HttpResponse(TextWriter.Null));
+        SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(),
+            new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+        context.Session["AgentName"] = "O'Zhao";
+        HttpContext.Current = context;
+        AppDomain.CurrentDomain.SetData("sql", SQLOp.ReplaceSQLCode("p='${ Request.QueryString[\"iPid\"] }' and a='${ Session[\"AgentName\"] }'"));
     }
 
     [Fact]

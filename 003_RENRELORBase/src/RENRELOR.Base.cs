@@ -147,7 +147,7 @@ namespace RENRELOR.Base
                 strWhere = star.Substring(3, star.Length - 5).Trim();
                 if (strWhere.ToLower().StartsWith("request.querystring"))
                 {
-                    strWhere = strWhere.Substring(9);
+                    strWhere = strWhere.Substring(21);
                     strWhere = strWhere.Substring(0, strWhere.Length - 2);
                     sdate = HttpContext.Current.Request.QueryString[strWhere];
                 }
