@@ -1,7 +1,9 @@
 // Stand-in for the Wuqi.Webdiyer.AspNetPager paging control, which no registry serves here.
 // Only the members this program calls: it renders the custom info text and the page numbers,
-// each a link to ?page=N for the page that shows it.
+// each a link to the same query with page=N for the page that shows it.
 using System;
+using System.Collections.Specialized;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -46,12 +48,14 @@ namespace Wuqi.Webdiyer
                 return;
             if (ShowCustomInfoSection != ShowCustomInfoSection.Never)
                 writer.Write("<span class=\"info\">" + CustomInfoText + "</span> ");
+            NameValueCollection query = HttpUtility.ParseQueryString(Page.Request.Url.Query);
             for (int i = 1; i <= PageCount; i++)
             {
+                query["page"] = i.ToString();
                 if (i == CurrentPageIndex)
                     writer.Write("<b>" + i + "</b> ");
                 else
-                    writer.Write("<a href=\"?page=" + i + "\">" + i + "</a> ");
+                    writer.Write("<a href=\"?" + HttpUtility.HtmlAttributeEncode(query.ToString()) + "\">" + i + "</a> ");
             }
         }
     }

@@ -63,6 +63,7 @@ public class WebTests : IClassFixture<Site>
         HttpResponseMessage response = site.Client.GetAsync("Default.aspx").Result;
         Assert.Equal(HttpStatusCode.Found, response.StatusCode);
         Assert.EndsWith("/Plugin/no_right.html", response.Headers.Location.ToString());
+        Assert.Equal(File.ReadAllText(Path.Combine(site.Root, "Plugin", "no_right.html")), site.Get(response.Headers.Location.ToString()));
     }
 
     static int[] Ids(string html)
@@ -83,6 +84,7 @@ public class WebTests : IClassFixture<Site>
         string filtered = site.Get("Paging.aspx?max=12&page=2");
         Assert.Equal(new[] { 2, 1 }, Ids(filtered));
         Assert.Contains("共<font color='red'>12</font>条记录", filtered);
+        Assert.Contains("<a href=\"?max=12&amp;page=1\">1</a>", filtered);
 
         string none = site.Get("Paging.aspx?max=0");
         Assert.Empty(Ids(none));
@@ -93,31 +95,59 @@ public class WebTests : IClassFixture<Site>
         Assert.Contains("当前第<font color='red'>1</font>页", past);
     }
 
+    string ViewState(string url)
+    {
+        return Regex.Match(site.Get(url), "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;
+    }
+
+    string Upload(string url, string viewState, string name, byte[] content)
+    {
+        MultipartFormDataContent form = new MultipartFormDataContent();
+        form.Add(new StringContent(viewState), "__VIEWSTATE");
+        form.Add(new ByteArrayContent(content), "Files", name);
+        return site.Post(url, form);
+    }
+
     [Fact]
     public void AttachmentsAreUploadedListedAndDeleted()
     {
         string group = Guid.NewGuid().ToString("N"), url = "Attachments.aspx?group=" + group;
-        string viewState = Regex.Match(site.Get(url), "id=\"__VIEWSTATE\" value=\"([^\"]*)\"").Groups[1].Value;
-        foreach (string name in new[] { "one.txt", "two.txt" })
+        string viewState = ViewState(url), page = "";
+        foreach (string name in new[] { "one.txt", "two 2.txt" })
         {
-            MultipartFormDataContent form = new MultipartFormDataContent();
-            form.Add(new StringContent(viewState), "__VIEWSTATE");
-            form.Add(new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes("text of " + name)), "Files", name);
-            Assert.Contains(">" + name + "</a>", site.Post(url, form));
+            page = Upload(url, viewState, name, System.Text.Encoding.UTF8.GetBytes("text of " + name));
+            Assert.Contains(">" + name + "</a>", page);
         }
+        Assert.Equal("text of two 2.txt", site.Get(Regex.Match(page, "href=\"([^\"]*)\">two 2.txt<").Groups[1].Value));
         MultiAttach attach = new MultiAttach();
         System.Data.DataView rows = attach.SelectbyGroupGuid(group, "Demo");
         Assert.Equal(2, rows.Count);
         string[] paths = rows.Cast<System.Data.DataRowView>().Select(r => Path.Combine(site.Root, (string)r["VirtualPath"])).ToArray();
-        Assert.Equal("text of two.txt", File.ReadAllText(paths[0]));
-        Assert.Equal(new[] { "Files", "Demo", (string)rows[0]["AttGuid"], "two.txt" }, ((string)rows[0]["VirtualPath"]).Split('/'));
+        Assert.Equal("text of two 2.txt", File.ReadAllText(paths[0]));
+        Assert.Equal(new[] { "Files", "Demo", (string)rows[0]["AttGuid"], "two 2.txt" }, ((string)rows[0]["VirtualPath"]).Split('/'));
 
         string deleted = site.Post(url, new FormUrlEncodedContent(new Dictionary<string, string> { { "__VIEWSTATE", viewState }, { "Files$del", (string)rows[0]["AttGuid"] } }));
-        Assert.DoesNotContain(">two.txt</a>", deleted);
+        Assert.DoesNotContain(">two 2.txt</a>", deleted);
         Assert.Contains(">one.txt</a>", deleted);
         Assert.False(File.Exists(paths[0]));
         Assert.True(File.Exists(paths[1]));
         Assert.Equal(1, attach.upLoadedFileCount(group));
+    }
+
+    [Fact]
+    public void LimitedGroupRefusesFilesPastItsLimits()
+    {
+        string url = "Attachments.aspx?group=limited", marker = Guid.NewGuid().ToString("N");
+        MultiAttach attach = new MultiAttach();
+        foreach (System.Data.DataRowView row in attach.SelectbyGroupGuid("limited", "Demo")) attach.Delete((string)row["AttGuid"]);
+        string viewState = ViewState(url);
+        Assert.Contains("文件超过大小限制: 1M", Upload(url, viewState, marker + "big.txt", new byte[1024 * 1024 + 1]));
+        Assert.Contains("文件类型不允许: .txt,.csv", Upload(url, viewState, marker + ".exe", new byte[1]));
+        Assert.DoesNotContain("<p class=\"error\">", Upload(url, viewState, marker + "1.TXT", new byte[1]));
+        Assert.DoesNotContain("<p class=\"error\">", Upload(url, viewState, marker + "2.csv", new byte[1]));
+        Assert.Contains("文件数量超过限制: 2", Upload(url, viewState, marker + "3.txt", new byte[1]));
+        Assert.Equal(new[] { marker + "1.TXT", marker + "2.csv" }, attach.SelectbyGroupGuid("limited", "Demo").Cast<System.Data.DataRowView>().Select(r => (string)r["FileName"]).OrderBy(n => n));
+        Assert.Equal(2, Directory.GetFiles(Path.Combine(site.Root, "Files"), marker + "*", SearchOption.AllDirectories).Length);
     }
 
     [Fact]

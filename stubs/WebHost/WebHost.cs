@@ -46,13 +46,16 @@ class ListenerWorkerRequest : SimpleWorkerRequest
     private readonly string path;
 
     public ListenerWorkerRequest(HttpListenerContext context)
-        : base(context.Request.Url.AbsolutePath.TrimStart('/'), context.Request.Url.Query.TrimStart('?'), null)
+        : base(context.Request.Url.LocalPath.TrimStart('/'), context.Request.Url.Query.TrimStart('?'), null)
     {
         this.context = context;
-        path = context.Request.Url.AbsolutePath;
+        path = context.Request.Url.LocalPath;
     }
 
     public override string GetUriPath() { return path; }
+    public override string GetFilePath() { return path; }
+    public override string GetPathInfo() { return ""; }
+    public override string GetFilePathTranslated() { return Path.Combine(HttpRuntime.AppDomainAppPath, path.TrimStart('/')); }
     public override string GetRawUrl() { return context.Request.RawUrl; }
     public override string GetHttpVerbName() { return context.Request.HttpMethod; }
     public override string GetHttpVersion() { return "HTTP/" + context.Request.ProtocolVersion; }

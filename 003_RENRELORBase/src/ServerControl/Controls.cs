@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.UI;
 using CuteWebUI;
@@ -48,6 +50,8 @@ namespace RENRELOR.ServerControl
         public event EventHandler Delete;
         public event EventHandler ReBind;
 
+        private string refused;
+
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
@@ -55,10 +59,29 @@ namespace RENRELOR.ServerControl
             if (ReBind != null) ReBind(this, e);
             HttpPostedFile file = Page.Request.Files[UniqueID];
             if (file != null && file.FileName != "" && FileUploaded != null)
-                FileUploaded(this, new UploaderEventArgs(file));
+            {
+                refused = Refuse(file);
+                if (refused == null) FileUploaded(this, new UploaderEventArgs(file));
+            }
             string attGuid = Page.Request.Form[UniqueID + "$del"];
             if (!string.IsNullOrEmpty(attGuid) && Delete != null)
                 Delete(attGuid, e);
+        }
+
+        /// <summary>
+        /// 超过大小、类型或数量限制时返回原因,否则返回null;0或空表示不限
+        /// </summary>
+        private string Refuse(HttpPostedFile file)
+        {
+            if (AllowFileSize > 0 && file.ContentLength > AllowFileSize * 1024 * 1024)
+                return "文件超过大小限制: " + AllowFileSize + "M";
+            string ext = Path.GetExtension(file.FileName);
+            if (!string.IsNullOrEmpty(AllowFileLst) && !AllowFileLst.Split(',').Any(t => t.Trim().Equals(ext, StringComparison.OrdinalIgnoreCase)))
+                return "文件类型不允许: " + AllowFileLst;
+            DataView dv = DataSource as DataView;
+            if (AllowFileCount > 0 && dv != null && dv.Count >= AllowFileCount)
+                return "文件数量超过限制: " + AllowFileCount;
+            return null;
         }
 
         protected override void OnPreRender(EventArgs e)
@@ -81,6 +104,8 @@ namespace RENRELOR.ServerControl
                 }
             }
             writer.Write("</table>");
+            if (refused != null)
+                writer.Write("<p class=\"error\">" + HttpUtility.HtmlEncode(refused) + "</p>");
             if (!ReadOnly)
                 writer.Write("<input type=\"file\" name=\"" + UniqueID + "\" /><input type=\"submit\" value=\"" + HttpUtility.HtmlAttributeEncode(InsertButtonText ?? "上传")
                     + "\" class=\"" + HttpUtility.HtmlAttributeEncode(InsertButtonCssClass ?? "") + "\" />");
