@@ -38,7 +38,7 @@ public class FamilyTests
         Assert.True(Answer("Yes", "继续?", () => MessageBoxHelper.Question("继续?")));
         Assert.False(Answer("No", "继续?", () => MessageBoxHelper.Question("继续?")));
         Assert.False(Answer("Cancel", "删除?", () => MessageBoxHelper.QuestionOKCancel("删除?")));
-        Assert.True(Answer("OK", "删除?", () => MessageBoxHelper.QuestionYesNo("删除?")));
+        Assert.True(Answer("Yes", "删除?", () => MessageBoxHelper.QuestionYesNo("删除?")));
         Answer("OK", "出错了", () => { MessageBoxHelper.Error("出错了"); return true; });
     }
 

@@ -20,7 +20,7 @@ namespace Family.Base.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Error(string inStr,Exception ex)
         {
-            MessageBox.Show(inStr, "异常", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            MessageBox.Show(inStr + Environment.NewLine + ex.Message, "异常", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -53,7 +53,7 @@ namespace Family.Base.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool QuestionYesNo(string inStr)
         {
-            return (MessageBox.Show(inStr, "确认", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK);
+            return (MessageBox.Show(inStr, "确认", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

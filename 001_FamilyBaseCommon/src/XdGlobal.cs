@@ -179,6 +179,7 @@ namespace Family.Base.Common
         {
             Form form = Instance.GetNewUIForm(Name);
             form.ShowDialog();
+            form.Dispose();
         }
         public static void ShowDialogForm(string Name)
         {
