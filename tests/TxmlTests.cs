@@ -26,6 +26,11 @@ public class TxmlTests
         Assert.Equal("<root><bb>1</bb><b>3</b></root>", writer.GetTXmlReader().GetXmlText());
         writer.DeleteItem("", 1, "b", 1);
         Assert.Equal("<root><bb>1</bb></root>", writer.GetTXmlReader().GetXmlText());
+
+        File.WriteAllText(path, "<b>1</b><c>2</c>");
+        writer = new TXmlWriter(path, "root");
+        writer.DeleteItem("", 1, "b", 1);
+        Assert.Equal("<c>2</c>", writer.GetTXmlReader().GetXmlText());
     }
 
     [Fact]
@@ -63,13 +68,14 @@ public class TxmlTests
     public void NodeListsAndMissingFile()
     {
         string path = Path.Combine(NewDir(), "n.xml");
-        File.WriteAllText(path, "<a>1</a><b>2</b><a>3</a>");
+        File.WriteAllText(path, "<?xml version=\"1.0\"?><a>1</a><b id=\"2\"><c>2</c><d/></b><a>3</a>");
         TXmlReader reader = new TXmlReader(path);
         Assert.Equal(new[] { "a", "b", "a" }, reader.GetNodes());
-        Assert.Equal(new[] { "a", "/a", "b", "/b", "a", "/a" }, reader.GetOCNodes());
         Assert.Equal(3, reader.GetNumberOfNodes());
         Assert.Equal("b", reader.GetNodeName(2));
         Assert.Equal("3", reader.GetString("a", 2, ""));
+        File.WriteAllText(path, "<?xml version=\"1.0\"?><root><a>1</a><b><c/></b></root>");
+        Assert.Equal(new[] { "a", "b" }, new TXmlReader(path).GetOCNodes());
         Assert.Throws<FileNotFoundException>(() => new TXmlReader(path + ".none"));
     }
 }

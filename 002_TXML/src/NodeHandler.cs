@@ -135,10 +135,9 @@ namespace TXML
             if (NodeBegin == -1)
                 return;
 
-            while (xmlText[NodeBegin] != '>')
+            while (NodeBegin >= 0 && xmlText[NodeBegin] != '>')
             {
-                if (NodeBegin > 0)
-                    NodeBegin--;
+                NodeBegin--;
             }
             NodeBegin++;
 

@@ -94,18 +94,19 @@ namespace TXML
         public string[] GetNodes()
         {
             System.Collections.ArrayList arl = new System.Collections.ArrayList();
+            int level = 0;
             for (int ii = 0; ii < XmlText.Length; ii++)
             {
-                if (XmlText[ii] == '<' && ii != XmlText.Length - 1 && XmlText[ii + 1] != '/' && XmlText[ii + 1] != '?')
+                if (XmlText[ii] == '<' && ii != XmlText.Length - 1 && XmlText[ii + 1] != '?' && XmlText[ii + 1] != '!')
                 {
                     {
-                        int count;
-                        for (count = 0; XmlText[ii + count + 1] != '>'; count++)
-                        {
-                            if (ii + count == XmlText.Length)
-                                break;
-                        }
-                        arl.Add(XmlText.Substring(ii + 1, count));
+                        int count = TagLength(ii);
+                        if (XmlText[ii + 1] == '/')
+                            level--;
+                        else if (level++ == 0)
+                            arl.Add(TagName(ii, count));
+                        if (XmlText[ii + count] == '/')
+                            level--;
                         ii += count + 1;
                     }
                 }
@@ -113,8 +114,24 @@ namespace TXML
             return (string[])arl.ToArray(typeof(string));
         }
 
+        //number of characters between the '<' at pos and its '>' (or the end of the text)
+        private int TagLength(int pos)
+        {
+            int count;
+            for (count = 0; pos + count + 1 < XmlText.Length && XmlText[pos + count + 1] != '>'; count++)
+            {
+            }
+            return count;
+        }
+
+        //name of the tag at pos, without its attributes
+        private string TagName(int pos, int count)
+        {
+            return XmlText.Substring(pos + 1, count).Split(' ', '\t', '\r', '\n', '/')[0];
+        }
+
         ///<summary>
-        ///Returns an Array containing all nodes except for the Root node
+        ///Returns an Array containing the nodes of the first level inside the Root node
         ///<para/>
         ///Example:
         ///<br/>
@@ -126,18 +143,19 @@ namespace TXML
         public string[] GetOCNodes()
         {
             System.Collections.ArrayList arl = new System.Collections.ArrayList();
+            int level = 0;
             for (int ii = 0; ii < XmlText.Length; ii++)
             {
-                if (XmlText[ii] == '<' && XmlText[ii+1]!= '?')
+                if (XmlText[ii] == '<' && ii != XmlText.Length - 1 && XmlText[ii+1]!= '?' && XmlText[ii + 1] != '!')
                 {
                     {
-                        int count;
-                        for (count = 0; XmlText[ii + count + 1] != '>'; count++)
-                        {
-                            if(ii+count==XmlText.Length)
-                                break;
-                        }
-                        arl.Add(XmlText.Substring(ii + 1, count));
+                        int count = TagLength(ii);
+                        if (XmlText[ii + 1] == '/')
+                            level--;
+                        else if (level++ == 1)
+                            arl.Add(TagName(ii, count));
+                        if (XmlText[ii + count] == '/')
+                            level--;
                         ii += count + 1;
                     }
                 }
@@ -176,22 +194,21 @@ namespace TXML
         {
             string node = "";
             int nodeCount = 0;
+            int level = 0;
             for (int ii = 0; ii < XmlText.Length; ii++)
             {
-                if (XmlText[ii] == '<' && ii != XmlText.Length - 1 && XmlText[ii + 1] != '/')
+                if (XmlText[ii] == '<' && ii != XmlText.Length - 1 && XmlText[ii + 1] != '?' && XmlText[ii + 1] != '!')
                 {
-                    nodeCount++;
-                    if (nodeCount == index)
+                    int count = TagLength(ii);
+                    if (XmlText[ii + 1] == '/')
+                        level--;
+                    else if (level++ == 0 && ++nodeCount == index)
                     {
-                        int count;
-                        for (count = 0; XmlText[ii + count + 1] != '>'; count++)
-                        {
-                            if (ii + count == XmlText.Length)
-                                break;
-                        }
-                        node = XmlText.Substring(ii + 1, count);
+                        node = TagName(ii, count);
                         break;
                     }
+                    if (XmlText[ii + count] == '/')
+                        level--;
                 }
             }
             return node;
@@ -303,7 +320,7 @@ namespace TXML
         {
             TXmlReader.ReaderReturnValue rrv = NodeHandler.GetNodeContent(XmlText, masterNode, masterNodeIndex, subNode, subNodeIndex);
             if (rrv.foundNode)
-                return Convert.ToDouble(rrv.text);
+                return Convert.ToDouble(rrv.text, System.Globalization.CultureInfo.InvariantCulture);
             return defaultValue;
         }
 

@@ -159,7 +159,7 @@ namespace TXML
         ///<example>WriteDouble("masterNode", 1, "subNode", 2, value);</example>
         public void WriteDouble(string masterNode, int mnIndex, string node, int nIndex, double writeValue)
         {
-            NodeHandler.ReplaceNodeContent(ref XmlText, masterNode, mnIndex, node, nIndex, writeValue.ToString());
+            NodeHandler.ReplaceNodeContent(ref XmlText, masterNode, mnIndex, node, nIndex, writeValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
 
