@@ -79,6 +79,14 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             }
         }
 
+        public object ExecuteScalar(DbCommand command)
+        {
+            using (DbConnection connection = Open(command))
+            {
+                return command.ExecuteScalar();
+            }
+        }
+
         public DataSet ExecuteDataSet(DbCommand command)
         {
             using (DbConnection connection = Open(command))

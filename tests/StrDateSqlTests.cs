@@ -1,8 +1,10 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.SessionState;
+using System.Web.UI.WebControls;
 using RENRELOR.Base;
 using Xunit;
 
@@ -51,21 +53,26 @@ public class StrDateSqlTests
         Assert.Equal(new DateTime(9999, 12, 31), ConvertOp.Convert2DateTime(""));
     }
 
-    // A request in the test process lets Mono's System.Web take over ConfigurationManager,
-    // so it runs in a domain of its own.
-    [Fact]
-    public void SqlCodeTakesQueryStringAndSessionValues()
+    // A request or a bound web control in the test process lets Mono's System.Web take over
+    // ConfigurationManager, so each runs in a domain of its own and leaves its "result" there.
+    static object InOwnDomain(CrossAppDomainDelegate run)
     {
-        AppDomain domain = AppDomain.CreateDomain("request", null, AppDomain.CurrentDomain.SetupInformation);
+        AppDomain domain = AppDomain.CreateDomain("web", null, AppDomain.CurrentDomain.SetupInformation);
         try
         {
-            domain.DoCallBack(ReplaceSqlCodeInARequest);
-            Assert.Equal("p='77' and a='O''Zhao'", domain.GetData("sql"));
+            domain.DoCallBack(run);
+            return domain.GetData("result");
         }
         finally
         {
             AppDomain.Unload(domain);
         }
+    }
+
+    [Fact]
+    public void SqlCodeTakesQueryStringAndSessionValues()
+    {
+        Assert.Equal("p='77' and q='77' and a='O''Zhao'", InOwnDomain(ReplaceSqlCodeInARequest));
     }
 
     static void ReplaceSqlCodeInARequest()
@@ -75,7 +82,25 @@ public class StrDateSqlTests
             new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
         context.Session["AgentName"] = "O'Zhao";
         HttpContext.Current = context;
-        AppDomain.CurrentDomain.SetData("sql", SQLOp.ReplaceSQLCode("p='${ Request.QueryString[\"iPid\"] }' and a='${ Session[\"AgentName\"] }'"));
+        AppDomain.CurrentDomain.SetData("result", SQLOp.ReplaceSQLCode("p='${ Request.QueryString[\"iPid\"] }' and q='${Request.QueryString[\"iPid\"]}' and a='${Session[\"AgentName\"]}'"));
+    }
+
+    [Fact]
+    public void CheckBoxListShowsTheBoundValue()
+    {
+        Assert.Equal("True,False,True", InOwnDomain(BindCheckBoxList));
+    }
+
+    static void BindCheckBoxList()
+    {
+        DataTable table = new DataTable();
+        table.Columns.Add("Kinds");
+        table.Rows.Add("新闻类,常规文章类");
+        GridView grid = new GridView { AutoGenerateColumns = false, DataSource = table };
+        grid.Columns.Add(new TemplateField { ItemTemplate = new CheckboxListField { FieldName = "Kinds", CheckBoxID = "kinds" } });
+        grid.DataBind();
+        CheckBoxList list = (CheckBoxList)grid.Rows[0].FindControl("kinds");
+        AppDomain.CurrentDomain.SetData("result", string.Join(",", list.Items.Cast<ListItem>().Select(i => i.Selected)));
     }
 
     [Fact]

@@ -113,7 +113,7 @@ public class WebTests : IClassFixture<Site>
     {
         string group = Guid.NewGuid().ToString("N"), url = "Attachments.aspx?group=" + group;
         string viewState = ViewState(url), page = "";
-        foreach (string name in new[] { "one.txt", "two 2.txt" })
+        foreach (string name in new[] { "README", "one.txt", "two 2.txt" })
         {
             page = Upload(url, viewState, name, System.Text.Encoding.UTF8.GetBytes("text of " + name));
             Assert.Contains(">" + name + "</a>", page);
@@ -121,7 +121,8 @@ public class WebTests : IClassFixture<Site>
         Assert.Equal("text of two 2.txt", site.Get(Regex.Match(page, "href=\"([^\"]*)\">two 2.txt<").Groups[1].Value));
         MultiAttach attach = new MultiAttach();
         System.Data.DataView rows = attach.SelectbyGroupGuid(group, "Demo");
-        Assert.Equal(2, rows.Count);
+        Assert.Equal(3, rows.Count);
+        Assert.Equal("", rows[2]["FileType"]);
         string[] paths = rows.Cast<System.Data.DataRowView>().Select(r => Path.Combine(site.Root, (string)r["VirtualPath"])).ToArray();
         Assert.Equal("text of two 2.txt", File.ReadAllText(paths[0]));
         Assert.Equal(new[] { "Files", "Demo", (string)rows[0]["AttGuid"], "two 2.txt" }, ((string)rows[0]["VirtualPath"]).Split('/'));
@@ -131,7 +132,7 @@ public class WebTests : IClassFixture<Site>
         Assert.Contains(">one.txt</a>", deleted);
         Assert.False(File.Exists(paths[0]));
         Assert.True(File.Exists(paths[1]));
-        Assert.Equal(1, attach.upLoadedFileCount(group));
+        Assert.Equal(2, attach.upLoadedFileCount(group));
     }
 
     [Fact]

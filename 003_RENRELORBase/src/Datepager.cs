@@ -45,9 +45,10 @@ namespace RENRELOR.Base
             object dataValue = DataBinder.Eval(row.DataItem, FieldName);
 
             try {
-                checkBoxList.Items.FindByText("新闻类").Selected = true;
-                checkBoxList.Items.FindByText("通知类").Selected = true;
-                checkBoxList.Items.FindByText("常规文章类").Selected = true;
+                string selected = Convert.ToString(dataValue);
+                checkBoxList.Items.FindByText("新闻类").Selected = selected.Contains("新闻类");
+                checkBoxList.Items.FindByText("通知类").Selected = selected.Contains("通知类");
+                checkBoxList.Items.FindByText("常规文章类").Selected = selected.Contains("常规文章类");
             }catch {
                
                 checkBoxList.Items.FindByText("新闻类").Selected = false;

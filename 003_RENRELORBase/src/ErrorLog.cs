@@ -54,9 +54,10 @@ namespace RENRELOR.Base
 
                     string FilePath = HttpContext.Current.Server.MapPath(directoryPath + "/" + fileName);
 
-                    StreamWriter objStreamWriter = new StreamWriter(FilePath, true);
-                    objStreamWriter.Write(this.ErrorInfo);
-                    objStreamWriter.Close();
+                    using (StreamWriter objStreamWriter = new StreamWriter(FilePath, true))
+                    {
+                        objStreamWriter.Write(this.ErrorInfo);
+                    }
                 }
                 catch
                 {
@@ -106,7 +107,7 @@ namespace RENRELOR.Base
             objStringBuilder.Append("Request.ServerVariables[\"LOCAL_ADDR\"] = " + objHTTPRequest.ServerVariables["LOCAL_ADDR"]);
             objStringBuilder.Append("Request.RawUrl = " + objHTTPRequest.RawUrl + ",UrlReferrer = " + objHTTPRequest.UrlReferrer);
 
-            strValue = FormAllInfo(objHTTPRequest.Form.AllKeys).Replace(";", "");
+            strValue = FormAllInfo(objHTTPRequest.Form.AllKeys);
             if (strValue.Length > 1)
             {
                 objStringBuilder.Append("Request.Form collection =");
@@ -120,9 +121,9 @@ namespace RENRELOR.Base
             for (objInnerEx = objException.InnerException; objInnerEx != null; objInnerEx = objInnerEx.InnerException)
             {
                 objStringBuilder.Append("Err.Message = " + objInnerEx.ToString() + ";");
-                objStringBuilder.Append("Err.Source = " + objInnerEx.Source.Replace(";", "").Replace("'", "") + ";");
-                objStringBuilder.Append("Err.HelpContext = " + objInnerEx.StackTrace.Replace(";", "").Replace("'", "") + ";");
-                objStringBuilder.Append("Err.HelpFile = " + objInnerEx.TargetSite.ToString().Replace(";", "").Replace("'", "") + ";");
+                objStringBuilder.Append("Err.Source = " + (objInnerEx.Source ?? "").Replace(";", "").Replace("'", "") + ";");
+                objStringBuilder.Append("Err.HelpContext = " + (objInnerEx.StackTrace ?? "").Replace(";", "").Replace("'", "") + ";");
+                objStringBuilder.Append("Err.HelpFile = " + Convert.ToString(objInnerEx.TargetSite).Replace(";", "").Replace("'", "") + ";");
             }
 
             objStringBuilder.Append(strNewLine);
@@ -140,7 +141,7 @@ namespace RENRELOR.Base
                 string strCurValue = objHTTPRequest.Form[strCurKey];
                 if (strCurKey != null && (strCurKey.IndexOf("password", StringComparison.OrdinalIgnoreCase) >= 0 || strCurKey.IndexOf("pwd", StringComparison.OrdinalIgnoreCase) >= 0))
                     strCurValue = "***";
-                objStringBuilder.Append(strCurKey + "=" + strCurValue + ";");
+                objStringBuilder.Append(strCurKey + "=" + (strCurValue ?? "").Replace(";", "") + ";");
             }
             return objStringBuilder.ToString();
         }

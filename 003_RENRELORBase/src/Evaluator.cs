@@ -51,12 +51,8 @@ namespace RENRELOR.Base
                 {
                     _errorMsg = _errorMsg + "\r\nLine: " + cr.Errors[x].Line.ToString() + " - " + cr.Errors[x].ErrorText;
                 }
-                try
-                {
-                    if (!bCancelError)
-                        throw new Exception("脚本编译错误:" + _errorMsg);
-                }
-                catch { }
+                if (!bCancelError)
+                    throw new Exception("脚本编译错误:" + _errorMsg);
             }
             try
             {

@@ -112,7 +112,7 @@ namespace RENRELOR.Base
             string FileName = Path.GetFileName(args.FileName);
             int FileSize = args.FileSize;
             //获取文件扩展名
-            string FileExt = FileName.Substring(FileName.LastIndexOf('.'), FileName.Length - FileName.LastIndexOf('.'));
+            string FileExt = Path.GetExtension(FileName);
             string AttGuid = RENRELOR.Base.uGuid.NewGuid();
 
             //返回虚拟路径

@@ -146,7 +146,7 @@ namespace RENRELOR.Base
 
         public void Alert(string message)
         {
-            WriteScript("alert('" + HttpUtility.HtmlEncode(message.Replace("'", "'")) + "');");
+            WriteScript("alert('" + HttpUtility.JavaScriptStringEncode(message) + "');");
         }
         public void WriteScript(string script)
         {
@@ -162,7 +162,7 @@ namespace RENRELOR.Base
            UpdatePanel1,
            this.GetType(),
            Guid.NewGuid().ToString(),
-           "alert('" + HttpUtility.HtmlEncode(scriptValue.Replace(@"\", @"\\")) + "');",
+           "alert('" + HttpUtility.JavaScriptStringEncode(scriptValue) + "');",
            true
         );
         }
@@ -172,7 +172,7 @@ namespace RENRELOR.Base
            this,
            this.GetType(),
            Guid.NewGuid().ToString(),
-           "alert('" + HttpUtility.HtmlEncode(scriptValue.Replace(@"\", @"\\")) + "');",
+           "alert('" + HttpUtility.JavaScriptStringEncode(scriptValue) + "');",
            true
         );
         }

@@ -25,15 +25,11 @@ namespace RENRELOR.Base
             string OraSql = "";
             if (Conn.IsSQLServerDB(db))
             {
-                OraSql = "DECLARE @OUT_SequenceNum int;";
-                OraSql += "EXEC [CreatedFactoryAlg].[XD_SequenceNum_GetNext] :SNName,:SNFlag,@OUT_SequenceNum output;";
-                OraSql += "SELECT @OUT_SequenceNum;";
+                OraSql = "EXEC [CreatedFactoryAlg].[XD_SequenceNum_GetNext] :SNName,:SNFlag,:OUT_SequenceNum output";
             }
             else
             {
-                OraSql = "DECLARE OUT_SequenceNum int;";
-                OraSql += "BEGIN CreatedFactoryAlg.XD_SequenceNum_GetNext(:SNName,:SNFlag,OUT_SequenceNum); END;";
-                OraSql += "INSERT TEMP_KEY_VALUE DATA(SeqNum) VALUES (OUT_SequenceNum);";
+                OraSql = "BEGIN CreatedFactoryAlg.XD_SequenceNum_GetNext(:SNName,:SNFlag,:OUT_SequenceNum); END;";
             }
             DbCommand dbcmd = db.GetSqlStringCommand(OraSql);
             db.AddInParameter(dbcmd, "SNName", DbType.String, SNName);
@@ -64,8 +60,9 @@ namespace RENRELOR.Base
             db.AddInParameter(dbcmd, "SNName", DbType.String, SNName);
             db.AddInParameter(dbcmd, "SNFlag", DbType.String, SNFlag);
             db.AddOutParameter(dbcmd, "OUT_MaxValue", DbType.Int32, 0);
-            db.ExecuteNonQuery(dbcmd);
-            return ConvertOp.Convert2Int(db.GetParameterValue(dbcmd, "OUT_MaxValue")).ToString().PadLeft(MaxLength, '0');
+            object MaxValue = db.ExecuteScalar(dbcmd);
+            if (Conn.IsSQLServerDB(db)) MaxValue = db.GetParameterValue(dbcmd, "OUT_MaxValue");
+            return ConvertOp.Convert2Int(MaxValue).ToString().PadLeft(MaxLength, '0');
         }
         /// <summary>
         /// update序列号到数据库
@@ -144,7 +141,7 @@ namespace RENRELOR.Base
             foreach (Match m in matches)
             {
                 star = m.ToString();
-                strWhere = star.Substring(3, star.Length - 5).Trim();
+                strWhere = star.Substring(2, star.Length - 3).Trim();
                 if (strWhere.ToLower().StartsWith("request.querystring"))
                 {
                     strWhere = strWhere.Substring(21);
@@ -357,6 +354,8 @@ namespace RENRELOR.Base
                 StreamReader sr = new StreamReader(Wresponse.GetResponseStream(), enc ?? Encoding.UTF8);
                 string streamStr = "";
                 streamStr = sr.ReadToEnd();
+                sr.Close();
+                Wresponse.Close();
                 sb.Append(streamStr + "\n");
             }
             catch (WebException exp)

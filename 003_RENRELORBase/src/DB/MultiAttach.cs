@@ -96,7 +96,13 @@ namespace RENRELOR.Base.DB
             if (Conn.IsSQLServerDB(db))
             {
                 CommandText = "select *,convert(varchar(10),AddDate,120) AS OptDate from F_Attachment (nolock) ";
-                CommandText = CommandText + @"  where groupguid = @GroupGuid and grouptype = @GroupType order by AddDate desc";
+                if (GroupType == "")
+                {
+                    CommandText += " where groupguid = @GroupGuid  order by AddDate desc";
+                    useGroupType = false;
+                }
+                else
+                    CommandText = CommandText + @"  where groupguid = @GroupGuid and grouptype = @GroupType order by AddDate desc";
             }
             else
             {
