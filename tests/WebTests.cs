@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 using RENRELOR.Base.DB;
 using Xunit;
 
-// Serves the example site (003_RENRELORBase/example) on a port of this machine for the tests.
+// Serves the example site (RENRELOR.Base/example) on a port of this machine for the tests.
 public class Site : IDisposable
 {
     public readonly string Root;
@@ -20,7 +20,7 @@ public class Site : IDisposable
     {
         string dir = AppDomain.CurrentDomain.BaseDirectory;
         while (!File.Exists(Path.Combine(dir, "Family.Base.slnx"))) dir = Path.GetDirectoryName(dir);
-        Root = Path.Combine(dir, "003_RENRELORBase", "example");
+        Root = Path.Combine(dir, "RENRELOR.Base", "example");
         new RENRELOR.Base.DB.Common().ExecuteNonQuery(File.ReadAllText(Path.Combine(Root, "demo.sql")));
         int port = 18000 + Process.GetCurrentProcess().Id % 1000;
         host = Process.Start(new ProcessStartInfo("mono", "bin/WebHost.exe . " + port) { WorkingDirectory = Root, UseShellExecute = false });
