@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace Family.Base.Common
@@ -9,7 +8,6 @@ namespace Family.Base.Common
         /// <summary>
         /// Gives the folder of the running executable; XdGlobal stores it as FolderPath.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static String GetAppStartupPath()
         {
             return Application.StartupPath;

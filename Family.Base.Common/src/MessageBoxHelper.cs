@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 
 namespace Family.Base.Common
 {
@@ -10,26 +9,22 @@ namespace Family.Base.Common
     /// </summary>
     public class MessageBoxHelper
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Error(string inStr)
         {
             // MessageBoxIcon.Hand shows the same icon as Error and Stop.
             MessageBox.Show(inStr, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Error(string inStr,Exception ex)
         {
             MessageBox.Show(inStr + Environment.NewLine + ex.Message, "异常", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Information(string inStr)
         {
             MessageBox.Show(inStr, "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Question(string inStr)
         {
             // Three buttons are shown, but only Yes returns true. No, Cancel and closing the
@@ -37,31 +32,26 @@ namespace Family.Base.Common
             return (MessageBox.Show(inStr, "确认", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question)) == DialogResult.Yes;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool QuestionOKCancel(string inStr)
         {
             // Closing the dialog counts as Cancel, so it returns false.
             return (MessageBox.Show(inStr, "确认", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool QuestionOK(string inStr)
         {
             return (MessageBox.Show(inStr, "确认", MessageBoxButtons.OK, MessageBoxIcon.Question) == DialogResult.OK);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool QuestionYesNo(string inStr)
         {
             return (MessageBox.Show(inStr, "确认", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Warning(string inStr)
         {
             MessageBox.Show(inStr, "警告", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void InformationCanNotNotice(string inStr)
         {
             // This shows the same dialog as Information.

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Xml;
-using System.Runtime.CompilerServices;
 
 namespace Family.Base.Common
 {
@@ -13,7 +12,6 @@ namespace Family.Base.Common
         /// modules header
         /// </summary>
         /// <param name="ModuleNum">module number</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadModule(string ModuleNum)
         {
             Form form = XdGlobal.Instance.GetUIForm(ModuleNum);
@@ -31,7 +29,6 @@ namespace Family.Base.Common
         /// </summary>
         /// <param name="FileFolderPath">folder path</param>
         /// <param name="FileName">exe file</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ProcessStartInfo(string FileFolderPath, string FileName)
         {
             ProcessStartInfo psi = new ProcessStartInfo();
@@ -56,7 +53,6 @@ namespace Family.Base.Common
         /// Only direct children are searched, with names compared case-insensitively. The first
         /// match wins. A null node or no match gives an empty string.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetNodeValue(XmlNode node, string NodeName)
         {
             if (node == null)
@@ -69,7 +65,6 @@ namespace Family.Base.Common
             }
             return "";
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public bool IsBaseOfType(Type tp, Type baseType)
         {
             if (tp == null)

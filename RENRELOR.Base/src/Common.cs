@@ -13,7 +13,6 @@ namespace RENRELOR.Base
 {
     public class Common
     {
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static Entity ConvertEntity<Entity>(System.Data.DataRowView drv)
         {
             try
@@ -60,7 +59,6 @@ namespace RENRELOR.Base
         /// <param name="Path">文件夹路径</param>
         /// <param name="LogFileName">文件名</param>
         /// <param name="strContent">日志内容</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void WriteLog(string Path, string LogFileName, string strContent)
         {
             if (true)
@@ -96,7 +94,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="gridView">GridView对象</param>
         /// <param name="dt">DataTable对象</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void BindNoRecords(RENRELOR.ServerControl.GridView gridView, System.Data.DataTable dt)
         {
             if (true)
@@ -120,7 +117,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="gridView">GridView对象</param>
         /// <param name="dt">DataTable对象</param>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void BindNoRecords(System.Web.UI.WebControls.GridView gridView, System.Data.DataTable dt)
         {
             dt.Rows.Add(dt.NewRow());
@@ -134,7 +130,6 @@ namespace RENRELOR.Base
             gridView.RowStyle.HorizontalAlign = System.Web.UI.WebControls.HorizontalAlign.Center;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string DesEncrypt(string pToEncrypt)
         {
             MD5 md5Hash = MD5.Create();
@@ -142,7 +137,6 @@ namespace RENRELOR.Base
             return hash;
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetMd5Hash(MD5 md5Hash, string input)
         {
             byte[] bs = md5Hash.ComputeHash(Encoding.UTF8.GetBytes(input));
@@ -159,7 +153,6 @@ namespace RENRELOR.Base
         /// 取得用户IP
         /// </summary>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetClientIP()
         {
             string userIP = "";

@@ -15,7 +15,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="db">Database对象</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool IsSQLServerDB(Database db)
         {
             if (db.DbProviderFactory.ToString() == "System.Data.SqlClient.SqlClientFactory")
@@ -32,7 +31,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="ConnectionStringName">指定连接字符串</param>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static bool IsSQLServerDB(string ConnectionStringName)
         {
             return (WebConfigurationManager.ConnectionStrings[ConnectionStringName].ProviderName == "System.Data.SqlClient");
@@ -41,12 +39,10 @@ namespace RENRELOR.Base
         /// 设置默认SQL连接字符串名称
         /// </summary>
         /// <returns></returns>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetConnectionStringName()
         {
             return "reg_ConnectionStringName";
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetConnectionString()
         {
             return ConfigurationManager.ConnectionStrings[GetConnectionStringName()].ConnectionString;

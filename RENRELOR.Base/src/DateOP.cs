@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.Common;
-using System.Runtime.CompilerServices;
 
 /// <summary>
 ///时间处理 的摘要说明
@@ -14,7 +13,6 @@ namespace RENRELOR.Base
 {
     public class DateOP
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool isWorkDay(DateTime dtChecked)
         {
             string strDay = dtChecked.DayOfWeek.ToString().Trim().ToLower();
@@ -33,7 +31,6 @@ namespace RENRELOR.Base
         }
 
         //判断某一天是星期几
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int WeekDay(DateTime dt)
         {
             switch (dt.DayOfWeek)
@@ -51,7 +48,6 @@ namespace RENRELOR.Base
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int DaysInMonth(int Month, int Year)
         {
 
@@ -72,7 +68,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="dayWeek"></param>
         /// <returns></returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string CHSWeekNameByDay(string dayWeek)
         {
             switch (dayWeek.ToUpper())
@@ -91,7 +86,6 @@ namespace RENRELOR.Base
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected string GetChDateFormat(DateTime dt)
         {
  
@@ -104,7 +98,6 @@ namespace RENRELOR.Base
             return sWeb ;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected string GetAmPmPeriod(DateTime tmCur)
         {
             if (tmCur.Hour < 8 || tmCur.Hour > 18)

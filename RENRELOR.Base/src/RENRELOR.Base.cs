@@ -8,7 +8,6 @@ using System.Web;
 using System.Xml;
 using System.Net;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using System.Runtime.CompilerServices;
 
 namespace RENRELOR.Base
 {
@@ -18,7 +17,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 更新并获取下次序列号
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetAndUp_SequenceNum(string SNName, string SNFlag, int MaxLength)
         {
             Database db = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());
@@ -43,7 +41,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 获取下次数据的序列号
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetNextSequenceNum(string SNName, string SNFlag, int MaxLength)
         {
             Database db = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());
@@ -67,7 +64,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// update序列号到数据库
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void UpdateSequenceNum(string SNName, string SNFlag, string NextSequenceNum)
         {
             int rtnVal = ConvertOp.Convert2Int(NextSequenceNum);
@@ -101,7 +97,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 将单引号替换成两个单引号
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ReplaceSql(string sql)
         {
             if (sql == null)
@@ -112,7 +107,6 @@ namespace RENRELOR.Base
         /// <summary>
         ///  将单引号，%替换成对应字符
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ReplaceLikeValueSql(string sql)
         {
             if (sql == null)
@@ -120,7 +114,6 @@ namespace RENRELOR.Base
             else
                 return ReplaceSql(sql).Replace("%", "\\%");
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string Generate_Top_Select_Oracle(string strSql,int topRows)
         {
             return topRows == 0 ? strSql : "SELECT * FROM (" + strSql + ") WHERE ROWNUM <= " + topRows;
@@ -128,7 +121,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 解析替换${Request.QueryString[iPid]},${Session[AgentName]}为对应QueryString和Session的值
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ReplaceSQLCode(string str)
         {
             string strExpression = @"\$\{[\s]*.+?\}";
@@ -166,7 +158,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 求字符串按照中文占两个字节，英文字符数字占一个字节，全角符号占两个字节的长度
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int GetLength(string str)
         {
             Regex reg = new Regex("[^\x00-\xff]");
@@ -183,7 +174,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 获取全部中文拼音组成的拼音
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetPYString(string str)
         {
             str = str.Replace(" ", "");
@@ -206,7 +196,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="c">汉字</param>
         /// <returns>指定汉字的拼音声母</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetPYChar(string c)
         {
             try
@@ -246,7 +235,6 @@ namespace RENRELOR.Base
             }
         }
         /// <summary>对字符串进行截取补全</summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetFixedLength(string str, int length)
         {
             if (length == 0) return str;
@@ -265,7 +253,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 获取固定长度字串，超出长度时增加...说明
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string getFixedLengthTitle(string strTitle, int Length)
         {
             string NewStrTitle = GetFixedLength(strTitle, Length);
@@ -277,7 +264,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 获取文件名
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetFileName(string Path)
         {
             string FileName = "";
@@ -300,7 +286,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 当前时间加 GUID
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string NewGuid()
         {
             return System.DateTime.Now.ToString("yyyyMMdd") + System.Guid.NewGuid().ToString();
@@ -311,7 +296,6 @@ namespace RENRELOR.Base
         /// <summary>
         /// 获取ApplicationPath，结尾带 / 符号
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetApplicationPath()
         {
             string ApplicationPath = HttpContext.Current.Request.ApplicationPath;
@@ -322,7 +306,6 @@ namespace RENRELOR.Base
         ///  获取URL响应流
         /// </summary>
         /// <param name="strUrl">url地址</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetURLResponse(string strUrl)
         {
             return GetURLResponse(strUrl, Encoding.UTF8);
@@ -331,7 +314,6 @@ namespace RENRELOR.Base
         ///  获取URL响应流
         /// </summary>
         /// <param name="strUrl">url地址</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] URL2Byte(string strUrl)
         {
             WebClient WC = new WebClient();
@@ -341,7 +323,6 @@ namespace RENRELOR.Base
         ///  获取URL响应流
         /// </summary>
         /// <param name="strUrl">url地址</param>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetURLResponse(string strUrl, Encoding enc)
         {
             StringBuilder sb = new StringBuilder();
@@ -372,7 +353,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="dt">要转换的DateTable</param>
         /// <returns>string Xml格式字符串</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ConvertDataTable2Xml(DataTable dt)
         {
             if (dt != null)
@@ -414,7 +394,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="sourceXmlNode">要转换的XML节点</param>
         /// <returns>DataTable</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DataTable CreatDataTableFromXmlNode(XmlNode sourceXmlNode)
         {
             return CreatDataTableFromXmlString(sourceXmlNode.OuterXml);
@@ -424,7 +403,6 @@ namespace RENRELOR.Base
         /// </summary>
         /// <param name="sourceXmlString">要转换的XML字符串</param>
         /// <returns>DataTable</returns>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DataTable CreatDataTableFromXmlString(string sourceXmlString)
         {
             DataTable dt = new DataTable();

@@ -1,13 +1,11 @@
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.Common;
 
-using System.Runtime.CompilerServices;
 namespace RENRELOR.Base.DB
 {
     public  class Common
     {
         //新增。修改，删除数据
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void ExecuteNonQuery(string strSQL)
         {
             Database database = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());

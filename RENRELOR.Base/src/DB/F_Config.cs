@@ -3,13 +3,11 @@ using System.Data;
 using System.Data.Common;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Linq;
-using System.Runtime.CompilerServices;
 namespace RENRELOR.Base.DB
 {
     public class F_Config
     {
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetConFigValue(string ConfigName)
         {
             Database database = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());

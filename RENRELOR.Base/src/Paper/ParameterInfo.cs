@@ -10,7 +10,6 @@ namespace RENRELOR.Base.Paper
         private DbType _DataType;
         private object _DataValue;
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public ParameterInfo(string strName, DbType dType, object oValue)
         {
             _Name = strName.ToLower();
@@ -23,9 +22,7 @@ namespace RENRELOR.Base.Paper
         /// </summary>
         public string Name
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return _Name; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set { _Name = value; }
         }
 
@@ -34,9 +31,7 @@ namespace RENRELOR.Base.Paper
         /// </summary>
         public DbType DataType
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return _DataType; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set { _DataType = value; }
         }
 
@@ -45,9 +40,7 @@ namespace RENRELOR.Base.Paper
         /// </summary>
         public object DataValue
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return _DataValue; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set { _DataValue = value; }
         }
     }
