@@ -21,14 +21,14 @@ namespace Family.Base.Common
         private Panel _PnlShow;
         private string _log4netLevel;
         private string _StartModule;
-        private Dictionary<string, string> _dictionarys = new Dictionary<string, string>();
+        private Dictionary<string, string> _config = new Dictionary<string, string>();
         /// <summary>
         /// One map goes from name to form type, the other from name to cached instance. A name in
         /// the instance map must also be in the type map, or GetUIForm throws when it rebuilds the
         /// form.
         /// </summary>
-        private Dictionary<string, Type> IFormDictionarys = new Dictionary<string, Type>();
-        private Dictionary<string, object> IFormInstanceDictionarys = new Dictionary<string, object>();
+        private Dictionary<string, Type> _formTypes = new Dictionary<string, Type>();
+        private Dictionary<string, object> _formInstances = new Dictionary<string, object>();
         private SetLogin _showLogin;
 
         private XdGlobal()
@@ -54,7 +54,7 @@ namespace Family.Base.Common
         private void InitConfig()
         {
             foreach (string key in ConfigurationManager.AppSettings.AllKeys)
-                _dictionarys[key] = ConfigurationManager.AppSettings[key];
+                _config[key] = ConfigurationManager.AppSettings[key];
             _log4netLevel = ConfigurationManager.AppSettings["log4netLevel"];
         }
 
@@ -77,16 +77,16 @@ namespace Family.Base.Common
         }
         public Dictionary<string, string> Config
         {
-            get { return _dictionarys; }
+            get { return _config; }
         }
         /// <summary>
         /// This always makes a fresh form, and returns null when Name has no registered type.
         /// </summary>
         public Form GetNewUIForm(string Name)
         {
-            if (IFormDictionarys.ContainsKey(Name))
+            if (_formTypes.ContainsKey(Name))
             {
-                Form form = Activator.CreateInstance(IFormDictionarys[Name]) as Form;
+                Form form = Activator.CreateInstance(_formTypes[Name]) as Form;
                 return form;
             }
             else
@@ -98,13 +98,13 @@ namespace Family.Base.Common
         /// </summary>
         public Form GetUIForm(string Name)
         {
-            if (IFormInstanceDictionarys.ContainsKey(Name))
+            if (_formInstances.ContainsKey(Name))
             {
-                Form form = IFormInstanceDictionarys[Name] as Form;
+                Form form = _formInstances[Name] as Form;
                 if (form == null)
                 {
-                    form = Activator.CreateInstance(IFormDictionarys[Name]) as Form;
-                    IFormInstanceDictionarys[Name] = form;
+                    form = Activator.CreateInstance(_formTypes[Name]) as Form;
+                    _formInstances[Name] = form;
                 }
                 return form;
             }
@@ -113,11 +113,11 @@ namespace Family.Base.Common
         }
         public void DestroyUIForm(string Name)
         {
-            if (IFormInstanceDictionarys.ContainsKey(Name))
+            if (_formInstances.ContainsKey(Name))
             {
                 // The key stays and only the instance is cleared, so the next GetUIForm builds a
                 // new form.
-                IFormInstanceDictionarys[Name] = null;
+                _formInstances[Name] = null;
             }
         }
         /// <summary>
@@ -135,8 +135,8 @@ namespace Family.Base.Common
                 {
                     if (!type.IsAbstract && function.IsBaseOfType(type, typeof(Form)))
                     {
-                        IFormDictionarys[type.Name] = type;
-                        IFormInstanceDictionarys[type.Name] = null;
+                        _formTypes[type.Name] = type;
+                        _formInstances[type.Name] = null;
                     }
                 }
             }
