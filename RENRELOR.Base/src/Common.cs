@@ -79,11 +79,11 @@ namespace RENRELOR.Base
                     strLogFileName = Guid.NewGuid().ToString() + ".txt";
 
                 FileStream fs = new FileStream(System.IO.Path.Combine(strPath, strLogFileName), FileMode.OpenOrCreate, FileAccess.Write);
-                StreamWriter m_streamWriter = new StreamWriter(fs);
-                m_streamWriter.BaseStream.Seek(0, SeekOrigin.End);
-                m_streamWriter.WriteLine(strContent);    //写站点信息 
-                m_streamWriter.Flush();
-                m_streamWriter.Close();
+                StreamWriter streamWriter = new StreamWriter(fs);
+                streamWriter.BaseStream.Seek(0, SeekOrigin.End);
+                streamWriter.WriteLine(strContent);    //写站点信息 
+                streamWriter.Flush();
+                streamWriter.Close();
                 fs.Close();                 //关闭打开的文件 
             }
         }
@@ -99,8 +99,7 @@ namespace RENRELOR.Base
             if (true)
             {
                 dt.Rows.Add(dt.NewRow());
-                System.Web.UI.WebControls.BaseDataBoundControl bb = gridView;
-                bb.DataSource = dt;
+                gridView.DataSource = dt;
                 gridView.DataBind();
                 int columncount = gridView.Rows[0].Cells.Count;
                 gridView.Rows[0].Cells.Clear();
@@ -132,9 +131,7 @@ namespace RENRELOR.Base
 
         public static string DesEncrypt(string pToEncrypt)
         {
-            MD5 md5Hash = MD5.Create();
-            string hash = GetMd5Hash(md5Hash, pToEncrypt);
-            return hash;
+            return GetMd5Hash(MD5.Create(), pToEncrypt);
         }
 
         public static string GetMd5Hash(MD5 md5Hash, string input)

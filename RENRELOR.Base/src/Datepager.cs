@@ -108,7 +108,7 @@ namespace RENRELOR.Base
 
        public static bool IsNullOrDBNull(object obj)
        {
-           return obj is System.DBNull || obj == null || string.IsNullOrEmpty(obj.ToString()) ? true : false;
+           return obj is System.DBNull || obj == null || string.IsNullOrEmpty(obj.ToString());
        }
 
        /// <summary>
@@ -240,13 +240,13 @@ namespace RENRELOR.Base
            char[] c = str.ToCharArray();
 
            StringBuilder buf = new StringBuilder();
-           System.Text.Encoding big5 = System.Text.Encoding.GetEncoding("gb2312");
+           System.Text.Encoding gb2312 = System.Text.Encoding.GetEncoding("gb2312");
 
 
            int count = 0;
            for (int i = 0; i < c.Length; i++)
            {
-               count += big5.GetByteCount(c, i, 1);  //取前i个字符的长度
+               count += gb2312.GetByteCount(c, i, 1);  //取前i个字符的长度
                if (count > length)
                {
                    break;

@@ -21,27 +21,26 @@ namespace RENRELOR.Base
         }
         public object Runcode(string code, String DllFilePath, bool bCancelError)
         {
-            CompilerParameters cp;
-            CSharpCodeProvider objCSharpCodePrivoder = new CSharpCodeProvider();
-            cp = new CompilerParameters();
+            CSharpCodeProvider objCSharpCodeProvider = new CSharpCodeProvider();
+            CompilerParameters cp = new CompilerParameters();
             cp.ReferencedAssemblies.Add("System.dll");
             cp.ReferencedAssemblies.Add("System.Data.dll");
-            string[] AsArray;
+            string[] dllPaths;
             string sDll = "";
             if (DllFilePath != "")
             {
-                AsArray = DllFilePath.Split('@');
-                for (int i = 0; i <= AsArray.Length - 1; i++)
+                dllPaths = DllFilePath.Split('@');
+                for (int i = 0; i <= dllPaths.Length - 1; i++)
                 {
-                    if (AsArray[i].Trim() != "")
+                    if (dllPaths[i].Trim() != "")
                     {
-                        sDll = AsArray[i].Trim();
+                        sDll = dllPaths[i].Trim();
                         cp.ReferencedAssemblies.Add(sDll);
                     }
                 }
             }
             cp.GenerateInMemory = true;
-            CompilerResults cr = objCSharpCodePrivoder.CompileAssemblyFromSource(cp, code);
+            CompilerResults cr = objCSharpCodeProvider.CompileAssemblyFromSource(cp, code);
             if (!cr.Errors.HasErrors)
                 _errorMsg = "";
             else
@@ -56,15 +55,10 @@ namespace RENRELOR.Base
             }
             try
             {
-                System.Reflection.Assembly objAssembly;
-                objAssembly = cr.CompiledAssembly;
-                object objHelloWorld;
-                objHelloWorld = objAssembly.CreateInstance("ClsHelloWorld");
+                object objHelloWorld = cr.CompiledAssembly.CreateInstance("ClsHelloWorld");
                 if (objHelloWorld == null)
                     return null;
-                object objExeResult;
-                objExeResult = objHelloWorld.GetType().InvokeMember("GetValue", BindingFlags.InvokeMethod, null, objHelloWorld, null);
-                return objExeResult;
+                return objHelloWorld.GetType().InvokeMember("GetValue", BindingFlags.InvokeMethod, null, objHelloWorld, null);
             }
             catch (Exception ex)
             {

@@ -6,8 +6,6 @@ using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.Common;
 using System.ComponentModel;
 using RENRELOR.Base.DB;
-
-using ConvertOp = RENRELOR.Base.ConvertOp;
 using CuteWebUI;
 
 namespace RENRELOR.Base
@@ -22,9 +20,9 @@ namespace RENRELOR.Base
 
         private string _fileSavePath;
         private bool _fileServer;
-        private int _fileLmtCount;
+        private int _fileLmtCapacity;
         private int _fileCount;
-        private string _fileLmtName;
+        private string _fileLmtTypes;
         private int _fileLmtSize;
          
         #endregion
@@ -36,9 +34,9 @@ namespace RENRELOR.Base
             dlAttach = new MultiAttach();
             _fileSavePath = "";
             _fileServer = false;
-            _fileLmtCount = 0;
+            _fileLmtCapacity = 0;
             _fileCount = 0;
-            _fileLmtName = "";
+            _fileLmtTypes = "";
             _fileLmtSize = 0;
         }
         #endregion
@@ -215,19 +213,19 @@ namespace RENRELOR.Base
         }
 
         [Description("所有文件上传大小限制，以M为单位")]
-        private int FileLmtCount
+        private int FileLmtCapacity
         {
             get
             {
-                if (_fileLmtCount == 0)
+                if (_fileLmtCapacity == 0)
                 {
-                    _fileLmtCount = ConvertOp.Convert2Int(F_Config.GetConFigValue("AttachmentCapacity"));
+                    _fileLmtCapacity = ConvertOp.Convert2Int(F_Config.GetConFigValue("AttachmentCapacity"));
                 }
-                return _fileLmtCount;
+                return _fileLmtCapacity;
             }
             set
             {
-                _fileLmtCount = value;
+                _fileLmtCapacity = value;
             }
         }
 
@@ -253,15 +251,15 @@ namespace RENRELOR.Base
         {
             get
             {
-                if (_fileLmtName == "")
+                if (_fileLmtTypes == "")
                 {
-                    _fileLmtName = F_Config.GetConFigValue("AttachmentFileTypes");
+                    _fileLmtTypes = F_Config.GetConFigValue("AttachmentFileTypes");
                 }
-                return _fileLmtName;
+                return _fileLmtTypes;
             }
             set
             {
-                _fileLmtName = value;
+                _fileLmtTypes = value;
                 fileUploader.AllowFileLst = value;
             }
         }

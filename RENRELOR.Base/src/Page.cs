@@ -67,15 +67,15 @@ namespace RENRELOR.Base
         protected override void OnInit(EventArgs e)
         {
             if (AppIni.AllowSessionBKTest2) return;
-            string n1 = "";
-            n1 = n1 + "<link href=\"" + AppPath+"/RENRELOR.ServerControl/Images/CssRes/XDCSS.css\" rel=\"stylesheet\" type=\"text/css\" />";
-            n1 = n1 + "<link href=\"" + AppPath+"/Plugin/base.css\" rel=\"stylesheet\" type=\"text/css\" />";
-            n1 = n1 + "<link href=\"" + AppPath+"/Plugin/main_form.css\" rel=\"stylesheet\" type=\"text/css\" />";
-            n1 = n1 + "<script type=\"text/javascript\" src=\"" + AppPath+"/Plugin/jquery.min.js\" ></script>";
-            Literal objLiteRALjs = new Literal();
-            objLiteRALjs.ID = Guid.NewGuid().ToString();
-            objLiteRALjs.Text = n1;
-            if (Header.Controls.Count > 0) Header.Controls.AddAt(1, objLiteRALjs); else Header.Controls.AddAt(0, objLiteRALjs);
+            string links = "";
+            links = links + "<link href=\"" + AppPath+"/RENRELOR.ServerControl/Images/CssRes/XDCSS.css\" rel=\"stylesheet\" type=\"text/css\" />";
+            links = links + "<link href=\"" + AppPath+"/Plugin/base.css\" rel=\"stylesheet\" type=\"text/css\" />";
+            links = links + "<link href=\"" + AppPath+"/Plugin/main_form.css\" rel=\"stylesheet\" type=\"text/css\" />";
+            links = links + "<script type=\"text/javascript\" src=\"" + AppPath+"/Plugin/jquery.min.js\" ></script>";
+            Literal literal = new Literal();
+            literal.ID = Guid.NewGuid().ToString();
+            literal.Text = links;
+            if (Header.Controls.Count > 0) Header.Controls.AddAt(1, literal); else Header.Controls.AddAt(0, literal);
             base.OnInit(e);
 
         }
@@ -208,12 +208,10 @@ namespace RENRELOR.Base
         public void FormReset(Control ControlsTable, string[] ControlID)
         {
             if (AppIni.AllowSessionBKTest2) return;
-            string ControlsID;
             Control objTemp;
             string controlType;
-            foreach (string s in ControlID)
+            foreach (string ControlsID in ControlID)
             {
-                ControlsID = s;
                 objTemp = ControlsTable.FindControl(ControlsID);
                 controlType = objTemp.GetType().ToString();
                 switch (controlType)

@@ -20,16 +20,16 @@ namespace RENRELOR.Base
         public static string GetAndUp_SequenceNum(string SNName, string SNFlag, int MaxLength)
         {
             Database db = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());
-            string OraSql = "";
+            string sql = "";
             if (Conn.IsSQLServerDB(db))
             {
-                OraSql = "EXEC [CreatedFactoryAlg].[XD_SequenceNum_GetNext] :SNName,:SNFlag,:OUT_SequenceNum output";
+                sql = "EXEC [CreatedFactoryAlg].[XD_SequenceNum_GetNext] :SNName,:SNFlag,:OUT_SequenceNum output";
             }
             else
             {
-                OraSql = "BEGIN CreatedFactoryAlg.XD_SequenceNum_GetNext(:SNName,:SNFlag,:OUT_SequenceNum); END;";
+                sql = "BEGIN CreatedFactoryAlg.XD_SequenceNum_GetNext(:SNName,:SNFlag,:OUT_SequenceNum); END;";
             }
-            DbCommand dbcmd = db.GetSqlStringCommand(OraSql);
+            DbCommand dbcmd = db.GetSqlStringCommand(sql);
             db.AddInParameter(dbcmd, "SNName", DbType.String, SNName);
             db.AddInParameter(dbcmd, "SNFlag", DbType.String, SNFlag);
             db.AddOutParameter(dbcmd, "OUT_SequenceNum", DbType.Int32, 0);
@@ -44,16 +44,16 @@ namespace RENRELOR.Base
         public static string GetNextSequenceNum(string SNName, string SNFlag, int MaxLength)
         {
             Database db = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());
-            string OraSql = "";
+            string sql = "";
             if (Conn.IsSQLServerDB(db))
             {
-                OraSql = "EXEC [CreatedFactoryAlg].[XD_SequenceNum_GetMaxValue] :SNName,:SNFlag,:OUT_MaxValue output";
+                sql = "EXEC [CreatedFactoryAlg].[XD_SequenceNum_GetMaxValue] :SNName,:SNFlag,:OUT_MaxValue output";
             }
             else
             {
-                OraSql = "SELECT CreatedFactoryAlg.XD_SequenceNum_GetMaxValue(:SNName,:SNFlag) AS MaxValue FROM DUAL";
+                sql = "SELECT CreatedFactoryAlg.XD_SequenceNum_GetMaxValue(:SNName,:SNFlag) AS MaxValue FROM DUAL";
             }
-            DbCommand dbcmd = db.GetSqlStringCommand(OraSql);
+            DbCommand dbcmd = db.GetSqlStringCommand(sql);
             db.AddInParameter(dbcmd, "SNName", DbType.String, SNName);
             db.AddInParameter(dbcmd, "SNFlag", DbType.String, SNFlag);
             db.AddOutParameter(dbcmd, "OUT_MaxValue", DbType.Int32, 0);
@@ -74,16 +74,16 @@ namespace RENRELOR.Base
                 throw new Exception(Err);
             }
             Database db = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());
-            string OraSql = "";
+            string sql = "";
             if (Conn.IsSQLServerDB(db))
             {
-                OraSql = "EXEC [CreatedFactoryAlg].[XD_SequenceNum_UpMaxDBValue] :SNName,:SNFlag,:SeqNum";
+                sql = "EXEC [CreatedFactoryAlg].[XD_SequenceNum_UpMaxDBValue] :SNName,:SNFlag,:SeqNum";
             }
             else
             {
-                OraSql = "BEGIN CreatedFactoryAlg.XD_SequenceNum_UpMaxDBValue(:SNName,:SNFlag,:SeqNum); END;";
+                sql = "BEGIN CreatedFactoryAlg.XD_SequenceNum_UpMaxDBValue(:SNName,:SNFlag,:SeqNum); END;";
             }
-            DbCommand dbcmd = db.GetSqlStringCommand(OraSql);
+            DbCommand dbcmd = db.GetSqlStringCommand(sql);
             db.AddInParameter(dbcmd, "SNName", DbType.String, SNName);
             db.AddInParameter(dbcmd, "SNFlag", DbType.String, SNFlag);
             db.AddInParameter(dbcmd, "SeqNum", DbType.Int32, rtnVal);
@@ -125,30 +125,30 @@ namespace RENRELOR.Base
         {
             string strExpression = @"\$\{[\s]*.+?\}";
             Regex reg = new Regex(strExpression, System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.Singleline);
-            string star = "";
-            string strWhere = "";
-            string sdate = "";
+            string placeholder = "";
+            string expression = "";
+            string value = "";
             Evaluator eva = new Evaluator();
             MatchCollection matches = reg.Matches(str);
             foreach (Match m in matches)
             {
-                star = m.ToString();
-                strWhere = star.Substring(2, star.Length - 3).Trim();
-                if (strWhere.ToLower().StartsWith("request.querystring"))
+                placeholder = m.ToString();
+                expression = placeholder.Substring(2, placeholder.Length - 3).Trim();
+                if (expression.ToLower().StartsWith("request.querystring"))
                 {
-                    strWhere = strWhere.Substring(21);
-                    strWhere = strWhere.Substring(0, strWhere.Length - 2);
-                    sdate = HttpContext.Current.Request.QueryString[strWhere];
+                    expression = expression.Substring(21);
+                    expression = expression.Substring(0, expression.Length - 2);
+                    value = HttpContext.Current.Request.QueryString[expression];
                 }
-                else if (strWhere.ToLower().StartsWith("session"))
+                else if (expression.ToLower().StartsWith("session"))
                 {
-                    strWhere = strWhere.Substring(9);
-                    strWhere = strWhere.Substring(0, strWhere.Length - 2);
-                    sdate = HttpContext.Current.Session[strWhere].ToString();
+                    expression = expression.Substring(9);
+                    expression = expression.Substring(0, expression.Length - 2);
+                    value = HttpContext.Current.Session[expression].ToString();
                 }
                 else
-                    sdate = "${}";
-                str = str.Replace(star, ReplaceSql(sdate));
+                    value = "${}";
+                str = str.Replace(placeholder, ReplaceSql(value));
             }
             return str;
         }
@@ -200,8 +200,7 @@ namespace RENRELOR.Base
         {
             try
             {
-                byte[] array = new byte[2];
-                array = System.Text.Encoding.GetEncoding("gb2312").GetBytes(c);
+                byte[] array = System.Text.Encoding.GetEncoding("gb2312").GetBytes(c);
                 int i = array[0] * 256 + array[1];
                 if (i < 45217) return "";
                 if (i < 45253) return "A";
@@ -328,15 +327,13 @@ namespace RENRELOR.Base
             StringBuilder sb = new StringBuilder();
             try
             {
-                string URL = strUrl;
-                HttpWebRequest Hrequst = (HttpWebRequest)WebRequest.Create(URL);
-                Hrequst.Timeout = 15000;
-                HttpWebResponse Wresponse = (HttpWebResponse)Hrequst.GetResponse();
-                StreamReader sr = new StreamReader(Wresponse.GetResponseStream(), enc ?? Encoding.UTF8);
-                string streamStr = "";
-                streamStr = sr.ReadToEnd();
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(strUrl);
+                request.Timeout = 15000;
+                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                StreamReader sr = new StreamReader(response.GetResponseStream(), enc ?? Encoding.UTF8);
+                string streamStr = sr.ReadToEnd();
                 sr.Close();
-                Wresponse.Close();
+                response.Close();
                 sb.Append(streamStr + "\n");
             }
             catch (WebException exp)
@@ -368,10 +365,7 @@ namespace RENRELOR.Base
                     byte[] temp = new byte[count];
                     ms.Seek(0, SeekOrigin.Begin);
                     ms.Read(temp, 0, count);
-                    System.Text.UnicodeEncoding ucode = new System.Text.UnicodeEncoding();
-                    string returnValue = ucode.GetString(temp).Trim();
-
-                    return returnValue;
+                    return new UnicodeEncoding().GetString(temp).Trim();
                 }
                 catch (Exception ex)
                 {

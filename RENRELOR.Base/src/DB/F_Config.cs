@@ -11,19 +11,19 @@ namespace RENRELOR.Base.DB
         public static string GetConFigValue(string ConfigName)
         {
             Database database = new DatabaseProviderFactory().Create(Conn.GetConnectionStringName());
-            string dbcmd = "";
+            string sql = "";
             if (Conn.IsSQLServerDB(database))
             {
-                dbcmd = "select * from XD_sys_config where sys_cfgname=@cfgname";
+                sql = "select * from XD_sys_config where sys_cfgname=@cfgname";
             }
             else
             {
-                dbcmd = @"select /*+INDEX(XD_sys_config idx_msg_formClient)*/* from XD_sys_config where sys_cfgname=@cfgname";
+                sql = @"select /*+INDEX(XD_sys_config idx_msg_formClient)*/* from XD_sys_config where sys_cfgname=@cfgname";
 
             }
 
 
-            DbCommand dbCmd = database.GetSqlStringCommand(dbcmd);
+            DbCommand dbCmd = database.GetSqlStringCommand(sql);
 
 
             database.AddInParameter(dbCmd, "cfgname", DbType.String, ConfigName);

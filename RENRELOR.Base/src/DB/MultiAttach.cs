@@ -10,7 +10,7 @@ namespace RENRELOR.Base.DB
     {
         public MultiAttach()
         {
-            this.DbName = Conn.GetConnectionStringName(); ;
+            this.DbName = Conn.GetConnectionStringName();
         }
 
         string DbName;

@@ -18,7 +18,7 @@ namespace RENRELOR.Base.Paper
 
          Dictionary<string, ParameterInfo> m_paramInfo = new Dictionary<string, ParameterInfo>();
 
-         string m_PageSQl;
+         string m_PageSql;
          string m_TableName;
          string m_KeyId;
          string m_Fields;
@@ -62,52 +62,48 @@ namespace RENRELOR.Base.Paper
         }
 
         #region "构造SQL"
-        internal void SetTotalSql(int ipagecount, int ipagenum)
+        internal void SetTotalSql(int pageSize, int pageIndex)
         {
             //initialize variable
-            int intStart = ipagecount * (ipagenum - 1) + 1;
-            int intOver = ipagecount * (ipagenum);
-            string ret="";
+            int intStart = pageSize * (pageIndex - 1) + 1;
+            int intOver = pageSize * (pageIndex);
             if (Conn.IsSQLServerDB(_db))
             {
-                ret = "SELECT @TotalNum = COUNT(*) FROM " + m_TableName + " WHERE ConditionS; "
-                        + " SELECT Top " + ipagecount
+                m_PageSql = "SELECT @TotalNum = COUNT(*) FROM " + m_TableName + " WHERE ConditionS; "
+                        + " SELECT Top " + pageSize
                         + "   " + m_Fields + " "
                         + "  FROM " + m_TableName + " "
                         + "  WHERE ConditionS AND " + m_KeyId + " "
                         + "  NOT IN "
                         + "   (SELECT  TOP " + (intStart - 1) + "  " + m_KeyId + " FROM " + m_TableName + " WHERE ConditionS ORDER BY " + m_KeyId + " DESC";
 
-                ret += " ) ORDER BY " + m_KeyId + " DESC";
+                m_PageSql += " ) ORDER BY " + m_KeyId + " DESC";
             }
             else
             {
-                ret = "SELECT *"
+                m_PageSql = "SELECT *"
                 + "  FROM ("
                 + "  SELECT ROW_NUMBER() OVER(ORDER BY " + m_KeyId + " DESC) AS RowNumber, COUNT(*) OVER() AS TotalNum," + m_Fields + " FROM " + m_TableName + " WHERE ConditionS"
 
                 + "  ) "
                 + "  AS Result "
                 + "  WHERE RowNumber BETWEEN   " + intStart + "   and  " + intOver + "";
-                ret = ret + " order by RowNumber";
+                m_PageSql = m_PageSql + " order by RowNumber";
 
             }
-            m_PageSQl = ret;
-            string m_allret="";
             if (Conn.IsSQLServerDB(_db))
             {
-                m_allret = @" SELECT "
+                m_AbsoluteCountSQL = @" SELECT "
                         + "   " + m_Fields + " "
                         + "  FROM " + m_TableName + " WHERE ConditionS ORDER BY " + m_KeyId + " DESC";
 
             }
             else
             {
-                m_allret = 
+                m_AbsoluteCountSQL = 
                         @"SELECT ROW_NUMBER() OVER(ORDER BY " + m_KeyId + " DESC) AS RowNumber," + m_Fields + " FROM " + m_TableName + " WHERE ConditionS order by RowNumber";
                 
             }
-            m_AbsoluteCountSQL=m_allret;
         }
         #endregion "构造SQL"
 
@@ -219,7 +215,7 @@ namespace RENRELOR.Base.Paper
 
         #region "内部的执行SQL的方法"
 
-        DataSet Execute2ALlDataSet(string strWhere)
+        DataSet Execute2AllDataSet(string strWhere)
         {
             if (strWhere.Trim() == "")
                 strWhere = "1=1";
@@ -228,7 +224,7 @@ namespace RENRELOR.Base.Paper
             {
                 strWhere = strWhere.Replace("datetime", "date");
             }
-            _dbcmd = _db.GetSqlStringCommand(m_PageSQl.Replace("ConditionS", strWhere));
+            _dbcmd = _db.GetSqlStringCommand(m_PageSql.Replace("ConditionS", strWhere));
             AddOutParameter("@TotalNum", DbType.Int32);
             foreach (KeyValuePair<string, ParameterInfo> param in m_paramInfo)
             {
@@ -277,7 +273,7 @@ namespace RENRELOR.Base.Paper
         /// <returns></returns>
         public DataView Execute2DataView(string strWhere)
         {
-            return Execute2ALlDataSet(strWhere).Tables[0].DefaultView;
+            return Execute2AllDataSet(strWhere).Tables[0].DefaultView;
             
         }
 
@@ -289,7 +285,7 @@ namespace RENRELOR.Base.Paper
         /// <returns></returns>
         public DataTable Execute2DataTable(string strWhere)
         {
-            return Execute2ALlDataSet(strWhere).Tables[0];
+            return Execute2AllDataSet(strWhere).Tables[0];
         }
         #endregion
 
