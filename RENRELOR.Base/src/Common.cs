@@ -61,31 +61,28 @@ namespace RENRELOR.Base
         /// <param name="strContent">日志内容</param>
         public static void WriteLog(string Path, string LogFileName, string strContent)
         {
-            if (true)
+            string strPath = "";
+            if (Path != "")
+                strPath = Path;
+            else
             {
-                string strPath = "";
-                if (Path != "")
-                    strPath = Path;
-                else
-                {
-                    strPath = HttpContext.Current.Server.MapPath(new Page().AppPath + "/" + SystemPath.Plugins + "/logs");
-                    if (!Directory.Exists(strPath)) //判断是否已存在文件夹 
-                        Directory.CreateDirectory(strPath);          //建立文件夹 
-                }
-                string strLogFileName = "";
-                if (LogFileName != "")
-                    strLogFileName = LogFileName;
-                else
-                    strLogFileName = Guid.NewGuid().ToString() + ".txt";
-
-                FileStream fs = new FileStream(System.IO.Path.Combine(strPath, strLogFileName), FileMode.OpenOrCreate, FileAccess.Write);
-                StreamWriter streamWriter = new StreamWriter(fs);
-                streamWriter.BaseStream.Seek(0, SeekOrigin.End);
-                streamWriter.WriteLine(strContent);    //写站点信息 
-                streamWriter.Flush();
-                streamWriter.Close();
-                fs.Close();                 //关闭打开的文件 
+                strPath = HttpContext.Current.Server.MapPath(new Page().AppPath + "/" + SystemPath.Plugins + "/logs");
+                if (!Directory.Exists(strPath)) //判断是否已存在文件夹 
+                    Directory.CreateDirectory(strPath);          //建立文件夹 
             }
+            string strLogFileName = "";
+            if (LogFileName != "")
+                strLogFileName = LogFileName;
+            else
+                strLogFileName = Guid.NewGuid().ToString() + ".txt";
+
+            FileStream fs = new FileStream(System.IO.Path.Combine(strPath, strLogFileName), FileMode.OpenOrCreate, FileAccess.Write);
+            StreamWriter streamWriter = new StreamWriter(fs);
+            streamWriter.BaseStream.Seek(0, SeekOrigin.End);
+            streamWriter.WriteLine(strContent);    //写站点信息 
+            streamWriter.Flush();
+            streamWriter.Close();
+            fs.Close();                 //关闭打开的文件 
         }
 
         /// <summary>
@@ -96,18 +93,15 @@ namespace RENRELOR.Base
         /// <param name="dt">DataTable对象</param>
         public static void BindNoRecords(RENRELOR.ServerControl.GridView gridView, System.Data.DataTable dt)
         {
-            if (true)
-            {
-                dt.Rows.Add(dt.NewRow());
-                gridView.DataSource = dt;
-                gridView.DataBind();
-                int columncount = gridView.Rows[0].Cells.Count;
-                gridView.Rows[0].Cells.Clear();
-                gridView.Rows[0].Cells.Add(new System.Web.UI.WebControls.TableCell());
-                gridView.Rows[0].Cells[0].ColumnSpan = columncount;
-                gridView.Rows[0].Cells[0].Text = "<center><font color='red'> 暂无记录! </font></center>";
-                gridView.RowStyle.HorizontalAlign = System.Web.UI.WebControls.HorizontalAlign.Center;
-            }
+            dt.Rows.Add(dt.NewRow());
+            gridView.DataSource = dt;
+            gridView.DataBind();
+            int columncount = gridView.Rows[0].Cells.Count;
+            gridView.Rows[0].Cells.Clear();
+            gridView.Rows[0].Cells.Add(new System.Web.UI.WebControls.TableCell());
+            gridView.Rows[0].Cells[0].ColumnSpan = columncount;
+            gridView.Rows[0].Cells[0].Text = "<center><font color='red'> 暂无记录! </font></center>";
+            gridView.RowStyle.HorizontalAlign = System.Web.UI.WebControls.HorizontalAlign.Center;
         }
 
         /// <summary>

@@ -44,24 +44,21 @@ namespace RENRELOR.Base
         /// </summary>
         public void LogErrorToFile()
         {
-            if (1 == 1)
+            try
             {
-                try
-                {
-                    string fileName = "Default.aspx-" + System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString().PadLeft(2, '0') + System.DateTime.Now.Day.ToString().PadLeft(2, '0') + ".log";
-                    string directoryPath = new RENRELOR.Base.Page().AppPath + "/Log/";
-                    if (!Directory.Exists(HttpContext.Current.Server.MapPath(directoryPath))) Directory.CreateDirectory(HttpContext.Current.Server.MapPath(directoryPath));
+                string fileName = "Default.aspx-" + System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString().PadLeft(2, '0') + System.DateTime.Now.Day.ToString().PadLeft(2, '0') + ".log";
+                string directoryPath = new RENRELOR.Base.Page().AppPath + "/Log/";
+                if (!Directory.Exists(HttpContext.Current.Server.MapPath(directoryPath))) Directory.CreateDirectory(HttpContext.Current.Server.MapPath(directoryPath));
 
-                    string FilePath = HttpContext.Current.Server.MapPath(directoryPath + "/" + fileName);
+                string FilePath = HttpContext.Current.Server.MapPath(directoryPath + "/" + fileName);
 
-                    using (StreamWriter objStreamWriter = new StreamWriter(FilePath, true))
-                    {
-                        objStreamWriter.Write(this.ErrorInfo);
-                    }
-                }
-                catch
+                using (StreamWriter objStreamWriter = new StreamWriter(FilePath, true))
                 {
+                    objStreamWriter.Write(this.ErrorInfo);
                 }
+            }
+            catch
+            {
             }
         }
         /// <summary>
@@ -69,23 +66,20 @@ namespace RENRELOR.Base
         /// </summary>
         public void LogErrorToFile(string strInfo)
         {
-            if (1 == 1)
+            try
             {
-                try
-                {
-                    string fileName = "SMS-" + System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString().PadLeft(2, '0') + System.DateTime.Now.Day.ToString().PadLeft(2, '0') + ".txt";
-                    string directoryPath = new RENRELOR.Base.Page().AppPath + "/Log/";
-                    if (!Directory.Exists(HttpContext.Current.Server.MapPath(directoryPath))) Directory.CreateDirectory(HttpContext.Current.Server.MapPath(directoryPath));
+                string fileName = "SMS-" + System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString().PadLeft(2, '0') + System.DateTime.Now.Day.ToString().PadLeft(2, '0') + ".txt";
+                string directoryPath = new RENRELOR.Base.Page().AppPath + "/Log/";
+                if (!Directory.Exists(HttpContext.Current.Server.MapPath(directoryPath))) Directory.CreateDirectory(HttpContext.Current.Server.MapPath(directoryPath));
 
-                    string FilePath = HttpContext.Current.Server.MapPath(directoryPath + "/" + fileName);
+                string FilePath = HttpContext.Current.Server.MapPath(directoryPath + "/" + fileName);
 
-                    StreamWriter objStreamWriter = new StreamWriter(FilePath, true);
-                    objStreamWriter.Write(strInfo);
-                    objStreamWriter.Close();
-                }
-                catch
-                {
-                }
+                StreamWriter objStreamWriter = new StreamWriter(FilePath, true);
+                objStreamWriter.Write(strInfo);
+                objStreamWriter.Close();
+            }
+            catch
+            {
             }
         }
 
